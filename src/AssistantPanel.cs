@@ -58,7 +58,7 @@ public class AssistantPanel : MonoBehaviour {
             GameManager.CanvasGame.GetInterfaceLowPanel().SetActive(true);
             
             // Button 2 ends the day even with bees still free.
-            GameManager.CanvasGame.GetInterfacePanel().EndDayButton();
+            GameManager.CanvasGame.GetInterfacePanel().EndDayButton(false);
             
             gameObject.SetActive(false);
         });

@@ -4,13 +4,32 @@ using TMPro;
 using System;
 
 public enum Shields { None, Toxicshield, Berserk, Cellshield }
-public enum GameModes { Classic, IntersectingPaths, Storm, Scenario, Finish}
+public enum GameModes { Classic, IntersectingPaths, Storm, Scenario, Finish, Story = Classic, Scenario_1 = Scenario }
 public enum GameDifficultys { Normal, Easy}
-public enum RoomTypes { Queen, Control, Workshop, Production, Laboratory, Security}
+public enum RoomTypes { Queen, Control, Workshop, Production, Laboratory, Security,
+    ROOM_TYPE_QUEEN = Queen, ROOM_TYPE_CONTROL = Control, ROOM_TYPE_WORKSHOP = Workshop, ROOM_TYPE_PRODUCTION = Production,
+    ROOM_TYPE_LABORATORY = Laboratory, ROOM_TYPE_SECURITY = Security, ROOM_TYPE_HOSPITAL = 6, ROOM_TYPE_SCOUTING_LOCATION = 7, ROOM_TYPE_NONE = -1 }
 public enum BuildingParts { Workshop, Entrance, Energogel, Repair, Grill, Management, HospitalMan, HospitalWoman, ResearchStation, Queen }
-public enum States { Startgame, Game, Options, MenuSelection, MenuAchievement, MenuScienceLevel, MenuCompleteEvent, MenuGameover, MenuGameFinish, MenuGameFinish2, MenuGameFinish3, MenuAnnouncement, MenuInformation, MenuInstruction, Tutorial, MenuEvent, MenuControlMarket, MenuSecretLocationFound, MenuMinigameRocket, MenuMinigameRocket2, GoToMainMenu }
+public enum States { Startgame, Game, Options, MenuSelection, MenuAchievement, MenuScienceLevel, MenuCompleteEvent, MenuGameover, MenuGameFinish, MenuGameFinish2, MenuGameFinish3, MenuAnnouncement, MenuInformation, MenuInstruction, Tutorial, MenuEvent, MenuControlMarket, MenuSecretLocationFound, MenuMinigameRocket, MenuMinigameRocket2, GoToMainMenu, Menu, MainMenu, Credits }
 public enum SkyboxStates { CleanSky, Thundercloud, Spacebattle }
 public enum EnemyRocketType {Normal, Double}
+// Active is the working state, the same as Normal.
+public enum RoomStates { Normal, Broken, Researching, Active = Normal }
+// Resources and Stats carry the STAT_* ids of the same things, so SetStat, CheckStat and GetStatText serve both.
+public enum Resources { Energogel = GameManager.STAT_ENERGOGEL, Crystals = GameManager.STAT_CRYSTALS, Biomaterial = GameManager.STAT_BIOMATERIAL, Parts = GameManager.STAT_PARTS }
+public enum Stats { Energogel = GameManager.STAT_ENERGOGEL, Crystals = GameManager.STAT_CRYSTALS, Biomaterial = GameManager.STAT_BIOMATERIAL, Parts = GameManager.STAT_PARTS,
+    Locations = GameManager.STAT_SCOUTING_LOCATION, RoomBroken = GameManager.STAT_ROOM_BREAK, MaxBee = GameManager.STAT_WOUNDED_BEE, BeePlus = GameManager.STAT_BEE,
+    EventOnly = GameManager.STAT_EVENT_ONLY }
+// Characters 0..6 are the rooms' (BeeGirlPanel.SetGirlByRoom); BeePeople follows them.
+public enum Beegirls { BeePeople = 7 }
+// Bonus icons by the stat id of the bonus (BonusPrefabScript.GetIconText).
+public enum ScenarioTextReplacers { ResourceCount = GameManager.STAT_ENERGOGEL_PRODUCTION, BeeCount = GameManager.STAT_BEE, WoundedCount = GameManager.STAT_WOUNDED_BEE,
+    Part = GameManager.STAT_ROOM_REPAIR_COST, Superpart = GameManager.STAT_ROOM_UPGRADE_COST, Archetype = GameManager.STAT_RESEARCH_COST,
+    ArchetypePart = GameManager.STAT_BEE_CREATE_COST, WeightedArchetype = GameManager.STAT_CREATE_NEW_BEE_PROCESS, Defense = GameManager.STAT_HIVE_SHIELD_MAX,
+    EnergyCount = GameManager.STAT_HIVE_POWER, Storage = GameManager.STAT_BEE_CARRY_WEIGHT, SensorUse = GameManager.STAT_SCOUTING_RADAR,
+    SensorOfsset = GameManager.STAT_CHANCE_FIND_LOCATION, EnergogelCount = GameManager.STAT_NEED_ENERGOGEL, EnergogelCost = GameManager.STAT_CRYSTALS_FOR_ENERGOGEL }
+public enum UnitNames { None }
+public enum TextStyle { Normal, Upper, Lower }
 /// <summary>
 /// Shared static state for the whole game: loaded text tables, settings, resources, rooms,
 /// research, market and minigame counters. Every member is static, so values live for the whole
@@ -119,6 +138,8 @@ public class GameManager
     public const int STAT_SCENARIO_SHIP_DAMAGE = 83;
     public const int STAT_SCENARIO_NEW_CHAPTER = 84;
     public const int STAT_RANDOM_EVENT_BLOCK = 85;
+    // Marks a scenario event that opens right away after a battle result (ResultPanel); it changes nothing itself.
+    public const int STAT_EVENT_ONLY = 86;
     
 
     /// <summary>

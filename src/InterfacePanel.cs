@@ -992,6 +992,7 @@ public class InterfacePanel : MonoBehaviour
         SetBee();
         SetWoundedBee();
         SetBonuses();
+        SetGoals();
         // The assistant window is closed only when no event or results panel was opened tonight.
         if (!GameManager.CanvasGame.GetEventsPanel().gameObject.activeSelf && !GameManager.CanvasGame.GetResultsPanel().gameObject.activeSelf)
         {
