@@ -334,7 +334,8 @@ public class HiveScene
         ship.tag = "Ship";
         ship.transform.SetParent(panelGo.transform, false);
         ship.transform.position = new Vector3(0f, -halfHeight, 0f);
-        ship.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width / 100f, 1f);
+        // The hull reaches past the screen's sides, so rockets split low near an edge still land on it.
+        ship.AddComponent<BoxCollider2D>().size = new Vector2(3f * Screen.width / 100f, 1f);
 
         var cannonGo = new GameObject("Cannon");
         cannonGo.transform.SetParent(panelGo.transform, false);

@@ -77,7 +77,7 @@ public class EnemyRocket : MonoBehaviour
                 float worldScreenWidthOfs = (float)GameManager.ScreenWidth / 2000;
 
                 Vector2 targetPos;
-                if (currpos.x < GameManager.ScreenWidth/2f)
+                if (currpos.x < 0f)
                 {
                     // The target x is drawn between the near screen edge and the current x, at the
                     // bottom of the screen in world y.

@@ -122,16 +122,16 @@ public class GameController : MonoBehaviour
         GameManager.EnemyBattleShipMaxClass = 1;
 
         GameManager.CurrentScenarioEventNum = 0;
-        GameManager.CurrentScenarioChapterNum = 1;
-        GameManager.ScenarioNewChapter = true;
         GameManager.ScenarioSpaceBattle = false;
         GameManager.ScenarioCondition1Completed = false;
         GameManager.RandomEventsBlocked = false;
         GameManager.DayAfterLastEvent = 0;
         GameManager.DayAfterLastScenaioEvent = 0;
-        if (GameManager.GameMode == GameModes.Scenario_1)
+        // The scenario begins its first chapter, whose first event comes on the first night.
+        GameManager.ScenarioNewChapter = GameManager.GameMode == GameModes.Scenario_1;
+        GameManager.CurrentScenarioChapterNum = GameManager.ScenarioNewChapter ? 1 : 0;
+        if (GameManager.ScenarioNewChapter)
         {
-            // The scenario opens with its first event on the first night.
             GameManager.NextScenarioEvents.Add(1, 0);
         }
 

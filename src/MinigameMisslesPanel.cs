@@ -188,7 +188,6 @@ public class MinigameMisslesPanel : MonoBehaviour
         yield return new WaitForSeconds(1f);
         bool isTraining = _isTraining;
         _isTraining = false;
-        GameManager.SpaceBattlesCount++;
         GameManager.CanvasGame.GetInterfacePanel().GetTopPanel().SetActive(true);
         GameManager.CanvasGame.GetGamePanel().SetActive(true);
         GameManager.CanvasGame.PlaySound(GameManager.MUSIC_MAIN, true, true);

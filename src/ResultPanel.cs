@@ -830,9 +830,9 @@ public class ResultPanel : MonoBehaviour
 
                 if (GameManager.EnergogelCount > 0)
                 {
-                    if (GameManager.EnergogelCount < bonusCount)
+                    if (GameManager.EnergogelCount < -bonusCount)
                     {
-                        bonusCount = GameManager.EnergogelCount;
+                        bonusCount = -GameManager.EnergogelCount;
                     }
 
                     description += GameController.GetStatText((int)Stats.Energogel, bonusCount);
@@ -842,9 +842,9 @@ public class ResultPanel : MonoBehaviour
                 {
                     bonusCount = Random.Range(-120, -79);
 
-                    if (GameManager.CrystalsCount < bonusCount)
+                    if (GameManager.CrystalsCount < -bonusCount)
                     {
-                        bonusCount = (int)GameManager.CrystalsCount;
+                        bonusCount = -(int)GameManager.CrystalsCount;
                     }
 
                     description += GameController.GetStatText((int)Stats.Crystals, bonusCount);
@@ -854,9 +854,9 @@ public class ResultPanel : MonoBehaviour
                 {
                     bonusCount = Random.Range(-120, -79);
 
-                    if (GameManager.BiomaterialCount < bonusCount)
+                    if (GameManager.BiomaterialCount < -bonusCount)
                     {
-                        bonusCount = (int)GameManager.BiomaterialCount;
+                        bonusCount = -(int)GameManager.BiomaterialCount;
                     }
 
                     description += GameController.GetStatText((int)Stats.Biomaterial, bonusCount);
@@ -866,9 +866,9 @@ public class ResultPanel : MonoBehaviour
                 {
                     bonusCount = Random.Range(-120, -79);
 
-                    if (GameManager.PartsCount < bonusCount)
+                    if (GameManager.PartsCount < -bonusCount)
                     {
-                        bonusCount = (int)GameManager.PartsCount;
+                        bonusCount = -(int)GameManager.PartsCount;
                     }
                     description += GameController.GetStatText((int)Stats.Parts, bonusCount);
                     GameController.SetStat((int)Stats.Parts, new Bonus(bonusCount, 0));

@@ -54,9 +54,16 @@ public class Play
         return this;
     }
 
+    /// <summary>
+    /// Ends the day, past the reminder of free bees if it shows.
+    /// </summary>
     public void EndDay()
     {
         Canvas.GetInterfacePanel().EndDayButton(true);
+        if (Canvas.GetAssistantPanel().gameObject.activeSelf)
+        {
+            Click("Button2");
+        }
         Engine.Frame();
     }
 
