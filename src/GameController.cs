@@ -413,23 +413,19 @@ public class GameController : MonoBehaviour
                 return GameManager.EventsCompleted.ContainsKey((int)value);
             case GameManager.STAT_COMPLETED_RESEARCH:
                 return GameManager.ResearchesCompleted.Contains((int)value);
-            case GameManager.STAT_SCENARIO_EVENT_COMPLETED:
-                return GameManager.ScenarioEventsCompleted.ContainsKey((int)value);
             default:
                 return GetStatValue(statKey) >= value;
         }
     }
 
     /// <summary>
-    /// The amount that a condition of this stat compares: resources, bees, room levels, the day, or
-    /// a profile statistic.
+    /// The amount that a condition of this stat compares: resources, room levels, the radar, the day,
+    /// or a profile statistic.
     /// </summary>
     private static float GetStatValue(int statKey)
     {
         switch (statKey)
         {
-            case GameManager.STAT_BEE: return getBeeMaxCount();
-            case GameManager.STAT_WOUNDED_BEE: return GameManager.WoundedBees.Count;
             case GameManager.STAT_ENERGOGEL: return GameManager.EnergogelCount;
             case GameManager.STAT_CRYSTALS: return GameManager.CrystalsCount;
             case GameManager.STAT_BIOMATERIAL: return GameManager.BiomaterialCount;
@@ -441,9 +437,7 @@ public class GameController : MonoBehaviour
             case GameManager.STAT_ROOM_LABORATORY:
             case GameManager.STAT_ROOM_SECURITY:
                 return GameManager.Rooms[(RoomTypes)(statKey - GameManager.STAT_ROOM_QUEEN)].RoomLevel;
-            case GameManager.STAT_ROOM_HOSPITAL: return GameManager.Rooms[RoomTypes.ROOM_TYPE_HOSPITAL].RoomLevel;
             case GameManager.STAT_SCOUTING_RADAR: return getRadarValue();
-            case GameManager.STAT_HIVE_SHIELD: return GameManager.HiveShield;
             case GameManager.STAT_EVENT_AFTER_DAY: return GameManager.DayNum;
             case GameManager.STAT_BEE_CREATE: return SaveLoadScript.Nodes.CreateBeeCount;
             case GameManager.STAT_SPENT_CRYSTALS: return SaveLoadScript.Nodes.SpentCrystalsCount;
@@ -511,21 +505,8 @@ public class GameController : MonoBehaviour
                 GameManager.BeeCount -= (int)bonus.BonusValue;
                 GameManager.CanvasGame.GetInterfacePanel().SetWoundedBee();
                 break;
-            case GameManager.STAT_HIVE_SHIELD:
-                GameManager.HiveShield += (int)bonus.BonusValue;
-                if (GameManager.HiveShield > getHiveShieldMaxValue())
-                {
-                    GameManager.HiveShield = getHiveShieldMaxValue();
-                }
-                break;
-            case GameManager.STAT_NEW_EVENT:
-                GameManager.RoomEvents.Add((int)bonus.BonusValue);
-                break;
             case GameManager.STAT_EVENT_IN_X_DAYS:
                 GameManager.EventInXDays[(int)bonus.BonusValue] = bonus.DaysCount;
-                break;
-            case GameManager.STAT_NEW_SCENARIO_EVENT:
-                GameManager.NextScenarioEvents[(int)bonus.BonusValue] = bonus.DaysCount;
                 break;
             case GameManager.STAT_GOAL_ADD:
                 GameManager.Goals.Add(new Goal((int)bonus.BonusValue, bonus.DaysCount > 0 ? bonus.DaysCount : -1));
