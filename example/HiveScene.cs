@@ -194,7 +194,9 @@ public class HiveScene
         var mainMenu = UI("MainMenuPanel", canvas);
         Wire(Label(UI<Button>("NewGameButton", mainMenu.transform), "NEW_GAME").onClick, achievementsPanel, "SetActive", true);
         Wire(Label(UI<Button>("SettingsButton", mainMenu.transform), "SETTINGS").onClick, settingsPanel, "SetActive", true);
-        Wire(Label(UI<Button>("CreditsButton", mainMenu.transform), "CREDITS").onClick, creditsPanel, "SetActive", true);
+        var credits = Label(UI<Button>("CreditsButton", mainMenu.transform), "CREDITS");
+        Wire(credits.onClick, creditsPanel, "SetActive", true);
+        Wire(credits.onClick, mainMenu, "SetActive", false);
         return mainMenu;
     }
 

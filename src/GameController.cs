@@ -109,7 +109,10 @@ public class GameController : MonoBehaviour
         GameManager.CurrentResearchStage = 1;
         GameManager.ResearchType = 0;
 
+        // A game before this one may have shown the market and artifacts.
         GameManager.HaveMarket = false;
+        GameManager.CanvasGame.GetInterfacePanel().MarketIcon.gameObject.SetActive(false);
+        GameManager.CanvasGame.GetInterfacePanel().ArtifactsGO.SetActive(false);
         GameManager.MarketDay = GameManager.MARKET_IN_DAYS_COUNT;
         GameManager.RoomAutoUpgrade = 0;
 
