@@ -38,10 +38,7 @@ public class EventsPanel : MonoBehaviour
         // An event without answers is a message: its stats apply as it opens.
         if (gameEvent.GameEventsAnswersText.Count < 1)
         {
-            foreach (KeyValuePair<int, Bonus> stat in gameEvent.EventStats)
-            {
-                text += ApplyStat(stat.Key, stat.Value);
-            }
+            text += ApplyStats(gameEvent.EventStats);
             CompleteEvent();
         }
         for (int i = 0; i < AnswerButtons.Count; i++)
@@ -115,10 +112,7 @@ public class EventsPanel : MonoBehaviour
                     text += ApplyStat(stat.Key, bonus);
                 }
             }
-            foreach (KeyValuePair<int, Bonus> stat in answer.ResultStats)
-            {
-                text += ApplyStat(stat.Key, stat.Value);
-            }
+            text += ApplyStats(answer.ResultStats);
             CompleteScenarioEvent(answer.AnswerNum);
             // The next events come at once (0 days) or after their days.
             foreach (KeyValuePair<int, int> nextEvent in answer.NextEventNums)
@@ -140,14 +134,7 @@ public class EventsPanel : MonoBehaviour
             {
                 text = GameController.getLocalization("EVENT_" + _eventNum + "_RESULT_" + answer.ResultNum);
             }
-            foreach (KeyValuePair<int, Bonus> stat in answer.AnswerStats)
-            {
-                text += ApplyStat(stat.Key, stat.Value);
-            }
-            foreach (KeyValuePair<int, Bonus> stat in answer.ResultStats)
-            {
-                text += ApplyStat(stat.Key, stat.Value);
-            }
+            text += ApplyStats(answer.AnswerStats) + ApplyStats(answer.ResultStats);
             CompleteEvent();
         }
         if (text == string.Empty)
@@ -194,6 +181,16 @@ public class EventsPanel : MonoBehaviour
         GameController.instance.ChangeRoomState();
         GameController.instance.ChangeLocationState();
         RoomScript.RoomBeeChange();
+    }
+
+    private string ApplyStats(Dictionary<int, Bonus> stats)
+    {
+        string text = string.Empty;
+        foreach (KeyValuePair<int, Bonus> stat in stats)
+        {
+            text += ApplyStat(stat.Key, stat.Value);
+        }
+        return text;
     }
 
     private string ApplyStat(int statKey, Bonus bonus)
