@@ -560,8 +560,7 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// One display line, starting with a line break. amountOnly shows a held amount without a sign
-    /// (a location's treasures), noDays leaves the duration out, and daysLeft writes the duration as
-    /// days left (the bonus strip).
+    /// (a location's treasures), and daysLeft writes the duration as days left (the bonus strip).
     /// </summary>
     public static string GetStatText(int statKey, float value, int days = 0, List<int> rooms = null, bool amountOnly = false, bool noDays = false, bool daysLeft = false)
     {
@@ -580,7 +579,7 @@ public class GameController : MonoBehaviour
                 text = string.Format("{0} {1}{2}", getLocalization("STAT_" + statKey), !amountOnly && value > 0 ? "+" : "", System.Math.Round(value, 2));
                 break;
         }
-        if (days > 0 && !noDays)
+        if (days > 0)
         {
             text += " " + string.Format(getLocalization(daysLeft ? "DAYS_LEFT" : "DAYS"), days);
         }

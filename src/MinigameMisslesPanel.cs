@@ -146,8 +146,8 @@ public class MinigameMisslesPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// The ship takes damage on its shield (not in training); countLoss also counts the hit as one
-    /// battle loss, which the result rolls into bees or a room.
+    /// The ship takes damage on its shield (not in training) and counts the hit as one battle loss,
+    /// which the result rolls into bees or a room.
     /// </summary>
     public void SetDamage(int damage, bool countLoss)
     {
@@ -160,10 +160,7 @@ public class MinigameMisslesPanel : MonoBehaviour
         {
             GameManager.HiveShield = 0;
         }
-        if (countLoss)
-        {
-            GameManager.BattleLossesCount++;
-        }
+        GameManager.BattleLossesCount++;
     }
 
     public void SetMyMisslesText()

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         static int s_nextId;
         internal int _id = ++s_nextId;
-        // Set when Destroy has been carried out (or the scene was reset): the object then equals null.
+        // Set when the scene was reset (or the object replaced): the object then equals null.
         internal bool _destroyed;
         string _name = "";
 
@@ -40,16 +40,6 @@ namespace UnityEngine
             o._id = ++s_nextId;
             return o;
         }
-
-        // Removed at the end of the current frame (Engine.Frame).
-        public static void Destroy(Object obj)
-        {
-            if ((object)obj == null) return;
-            Engine.QueueDestroy(obj);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-            => (T)Engine.Clone(original, null, false, default, Quaternion.identity);
 
         // Keeps the original's local position under the new parent (Unity's instantiateInWorldSpace = false).
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -112,8 +102,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> _components = new List<Component>();
         bool _activeSelf = true;
-        // Set while Destroy is being carried out, so the object already counts as inactive.
-        internal bool _dying;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
@@ -140,7 +128,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!_activeSelf || _dying || _destroyed) return false;
+                if (!_activeSelf || _destroyed) return false;
                 var p = transform._parent;
                 return p == null || p.gameObject.activeInHierarchy;
             }

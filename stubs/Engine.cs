@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<Object> s_destroyQueue = new List<Object>();
         static int s_suspend;
         static long s_frame;
         static double s_fixedAccumulator;
@@ -35,7 +34,6 @@ namespace UnityEngine
             }
             s_objects.Clear();
             s_coroutines.Clear();
-            s_destroyQueue.Clear();
             s_suspend = 0;
             s_frame = 0;
             s_fixedAccumulator = 0;
@@ -96,7 +94,6 @@ namespace UnityEngine
             Resume(CoroutineWait.Seconds);
 
             Resume(CoroutineWait.EndOfFrame);
-            ProcessDestroys();
             Input.EndFrame();
         }
 
@@ -259,58 +256,6 @@ namespace UnityEngine
             Physics2DWorld.Step(Time.fixedDeltaTime);
             Resume(CoroutineWait.FixedUpdate);
             Time.deltaTime = frameDelta;
-        }
-
-        internal static void QueueDestroy(Object obj)
-        {
-            if (!obj._destroyed && !s_destroyQueue.Contains(obj)) s_destroyQueue.Add(obj);
-        }
-
-        static void ProcessDestroys()
-        {
-            while (s_destroyQueue.Count > 0)
-            {
-                var batch = s_destroyQueue.ToArray();
-                s_destroyQueue.Clear();
-                foreach (var o in batch) DestroyNow(o);
-            }
-        }
-
-        static void DestroyNow(Object o)
-        {
-            if (o._destroyed) return;
-            if (o is GameObject go)
-            {
-                go._dying = true; // counts as inactive from here: OnDisable runs, coroutines stop
-                RefreshTree(go);
-                go.transform.SetParentRaw(null);
-                MarkDestroyed(go);
-            }
-            else if (o is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed; destroy the GameObject instead");
-            }
-            else if (o is Component c)
-            {
-                if (c is Behaviour b && b._live)
-                {
-                    b._live = false;
-                    if (b is MonoBehaviour mb) Send(mb, "OnDisable");
-                    b.OnEngineDisable();
-                }
-                if (c is MonoBehaviour owner) StopCoroutines(null, owner);
-                c._go?._components.Remove(c);
-                c._destroyed = true;
-            }
-            else o._destroyed = true;
-        }
-
-        static void MarkDestroyed(GameObject go)
-        {
-            s_objects.Remove(go);
-            go._destroyed = true;
-            foreach (var c in go._components) c._destroyed = true;
-            foreach (var t in go.transform._children.ToArray()) MarkDestroyed(t.gameObject);
         }
 
         // ---- coroutines ----

@@ -15,14 +15,11 @@ namespace UnityEngine
     {
         None = 0,
         Return = 13,
-        Escape = 27,
         Space = 32,
         Alpha1 = 49,
         Alpha2 = 50,
         Keypad1 = 257,
         Keypad2 = 258,
-        Mouse0 = 323,
-        Mouse1 = 324,
     }
 
     public static class Input
@@ -158,10 +155,8 @@ namespace UnityEngine
         English = 10,
         French = 14,
         German = 15,
-        Korean = 23,
         Russian = 30,
         Ukrainian = 38,
-        Unknown = 42,
     }
 
     public static class Application
@@ -202,14 +197,14 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         const string FileName = "PlayerPrefs.txt";
-        static Dictionary<string, object> s_values;
+        static Dictionary<string, string> s_values;
         static string s_loadedFrom;
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue)
-            => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+            => Values.TryGetValue(key, out var v) ? v : defaultValue;
 
         public static void SetString(string key, string value)
         {
@@ -217,27 +212,10 @@ namespace UnityEngine
             Write();
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
-            => Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-
-        public static void SetInt(string key, int value)
-        {
-            Values[key] = value;
-            Write();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Write();
-        }
-
-        public static void Save() => Write();
-
         static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
 
         // Loaded on first use, again after Engine.Reset and whenever HIVE_DATA_PATH names another folder.
-        static Dictionary<string, object> Values
+        static Dictionary<string, string> Values
         {
             get
             {
@@ -251,17 +229,13 @@ namespace UnityEngine
 
         static void Load(string file)
         {
-            s_values = new Dictionary<string, object>();
+            s_values = new Dictionary<string, string>();
             s_loadedFrom = file;
             if (!File.Exists(file)) return;
             foreach (var line in File.ReadAllLines(file, Encoding.UTF8))
             {
                 var parts = line.Split('\t');
-                if (parts.Length != 3) continue;
-                var key = Unescape(parts[1]);
-                var value = Unescape(parts[2]);
-                if (parts[0] == "i" && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i)) s_values[key] = i;
-                else if (parts[0] == "s") s_values[key] = value;
+                if (parts.Length == 2) s_values[Unescape(parts[0])] = Unescape(parts[1]);
             }
         }
 
@@ -270,9 +244,7 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var pair in Values)
             {
-                string kind = pair.Value is int ? "i" : "s";
-                string value = pair.Value is int i ? i.ToString(CultureInfo.InvariantCulture) : (string)pair.Value;
-                sb.Append(kind).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(value)).Append('\n');
+                sb.Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value)).Append('\n');
             }
             File.WriteAllText(FilePath, sb.ToString(), new UTF8Encoding(false));
         }

@@ -9,7 +9,6 @@ namespace Steamworks
     public enum EResult
     {
         k_EResultOK = 1,
-        k_EResultFail = 2,
         k_EResultInvalidParam = 8,
     }
 
@@ -44,7 +43,6 @@ namespace Steamworks
     public struct UserAchievementStored_t
     {
         public ulong m_nGameID;
-        public bool m_bGroupAchievement;
         public string m_rgchAchievementName;
         public uint m_nCurProgress;
         public uint m_nMaxProgress;
@@ -78,12 +76,6 @@ namespace Steamworks
 
         // Delivers the queued callbacks to the registered Callback<T>s.
         public static void RunCallbacks() => SteamClientStandIn.Dispatch();
-
-        public static void Shutdown()
-        {
-            SteamClientStandIn.s_initialized = false;
-            SteamClientStandIn.s_queue.Clear();
-        }
     }
 
     public static class SteamUtils

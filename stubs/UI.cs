@@ -44,7 +44,6 @@ namespace UnityEngine.Events
         List<UnityAction> _calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => _calls.Add(call);
-        public void RemoveListener(UnityAction call) => _calls.RemoveAll(c => c == call);
         public override void RemoveAllListeners() => _calls.Clear();
 
         public void Invoke()
@@ -66,7 +65,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => _calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _calls.RemoveAll(c => c == call);
         public override void RemoveAllListeners() => _calls.Clear();
 
         public void Invoke(T0 arg0)

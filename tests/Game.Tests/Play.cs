@@ -16,6 +16,12 @@ public class Play
     public readonly HiveScene Scene;
     public readonly string DataPath;
 
+    // The language the game falls back on is the tests' own, not the machine's.
+    static Play()
+    {
+        Application.systemLanguage = SystemLanguage.English;
+    }
+
     public Play(string dataPath = null)
     {
         DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "hive-tests", Guid.NewGuid().ToString("N"));
