@@ -79,13 +79,16 @@ public class HiveScene
         var lowPanel = UI("InterfaceLowPanel", canvas, false);
         Wire(Label(UI<Button>("EndDayButton", lowPanel.transform), "END_TURN").onClick, interfacePanel, "EndDayButton", true);
         Wire(Label(UI<Button>("MenuButton", lowPanel.transform), "MENU").onClick, interfacePanel, "MenuButton");
-        Wire(Label(UI<Button>("ArtifactsButton", lowPanel.transform), "ARTIFACTS").onClick, interfacePanel, "ArtifactsButton");
+        var artifactsButton = Label(UI<Button>("ArtifactsButton", lowPanel.transform), "ARTIFACTS");
+        Wire(artifactsButton.onClick, interfacePanel, "ArtifactsButton");
+        interfacePanel.ArtifactsGO = artifactsButton.gameObject;
 
         var upgradePanel = UI<UpgradePanel>("UpgradePanel", canvas, false);
-        Set(upgradePanel, "BtnUpgradeRoom", UI<Button>("BtnUpgradeRoom", upgradePanel.transform));
-        var upgradeButton = Get<Button>(upgradePanel, "BtnUpgradeRoom");
+        var upgradeButton = Label(UI<Button>("BtnUpgradeRoom", upgradePanel.transform), "UPGRADE");
+        Set(upgradePanel, "BtnUpgradeRoom", upgradeButton);
         Set(upgradeButton.gameObject.AddComponent<UpgradeButton>(), "CG", upgradeButton.gameObject.AddComponent<CanvasGroup>());
         Wire(upgradeButton.onClick, upgradePanel, "UpgradeRoomButton");
+        CloseButton(upgradePanel.transform, "UpgradeCloseButton", upgradePanel, "PanelCloseButton");
         Fill(upgradePanel);
 
         var resultPanel = UI<ResultPanel>("ResultPanel", canvas, false);
@@ -100,20 +103,26 @@ public class HiveScene
         var goalPanel = UI<GoalPanel>("GoalPanel", canvas, false);
         Fill(goalPanel);
         Wire(Get<Button>(goalPanel, "BtnCompleteGoal").onClick, goalPanel, "CompleteGoalButton");
+        CloseButton(goalPanel.transform, "GoalCloseButton", goalPanel, "PanelCloseButton");
 
         var artifactsPanel = UI<ArtifactsPanel>("ArtifactsPanel", canvas, false);
         Set(artifactsPanel, "Artifacts", Children(artifactsPanel.transform, "Artifact", 8));
         Fill(artifactsPanel);
+        CloseButton(artifactsPanel.transform, "ArtifactsCloseButton", artifactsPanel, "PanelCloseButton");
 
         var creditsPanel = UI<CreditsPanel>("CreditsPanel", canvas, false);
         Fill(creditsPanel);
         var settingsPanel = UI<SettingsPanel>("SettingsPanel", canvas, false);
+        Set(settingsPanel, "LangSystem", Lang);
         Fill(settingsPanel);
         Wire(Get<Image>(settingsPanel, "FlagButton").gameObject.AddComponent<Button>().onClick, Lang, "SwitchButton", true);
+        CloseButton(settingsPanel.transform, "SettingsCloseButton", settingsPanel.gameObject, "SetActive", false);
         var sciencePanel = UI<SciencePanel>("SciencePanel", canvas, false);
         Fill(sciencePanel);
+        CloseButton(sciencePanel.transform, "SciencesCloseButton", sciencePanel, "PanelCloseButton");
         var newChapterPanel = UI<NewChapterPanel>("NewChapterPanel", canvas, false);
         Fill(newChapterPanel);
+        CloseButton(newChapterPanel.transform, "NewChapterCloseButton", newChapterPanel, "PanelCloseButton");
         var completeAchievementPanel = UI<CompleteAchievementPanel>("CompleteAchievementPanel", canvas, false);
         Set(completeAchievementPanel, "SpriteBorders", Sprites("Border_", 3));
         Fill(completeAchievementPanel);
@@ -147,13 +156,28 @@ public class HiveScene
         Set(Canvas, "SciencePanel", sciencePanel);
         Set(Canvas, "NewChapterPanel", newChapterPanel);
         Set(Canvas, "CompleteAchievementPanel", completeAchievementPanel);
-        Set(Canvas, "MenuPanel", UI("MenuPanel", canvas, false));
-        Set(Canvas, "MarketPanel", UI("MarketPanel", canvas, false));
+        var menuPanel = UI("MenuPanel", canvas, false);
+        CloseButton(menuPanel.transform, "MenuCloseButton", interfacePanel, "MenuCloseButton");
+        Set(Canvas, "MenuPanel", menuPanel);
+        var marketPanel = UI("MarketPanel", canvas, false);
+        CloseButton(marketPanel.transform, "MarketCloseButton", marketPanel, "SetActive", false);
+        Set(Canvas, "MarketPanel", marketPanel);
         Set(Canvas, "MainMenuPanel", mainMenu);
         Set(Canvas, "IngameAchievementsPanel", achievementsPanel.gameObject);
         Set(Canvas, "GoalPanel", goalPanel.gameObject);
         Set(Canvas, "GamePanel", gamePanel);
         Set(Canvas, "ArtifactsPanel", artifactsPanel.gameObject);
+
+        // A click on a room or a found location opens it in the room panel.
+        foreach (var room in Get<List<RoomScript>>(Controller, "Rooms"))
+        {
+            Wire(room.Normal.AddComponent<Button>().onClick, roomPanel, "SetRoom", (int)room.RoomType);
+        }
+        var locations = Get<List<RoomScript>>(Controller, "Locations");
+        for (int i = 0; i < locations.Count; i++)
+        {
+            Wire(locations[i].Normal.AddComponent<Button>().onClick, roomPanel, "SetLocation", i);
+        }
 
         var sprites = new List<Sprite>();
         for (int i = 1; i <= 5; i++) sprites.Add(new Sprite("Location_" + i, 400f, 300f));
@@ -189,10 +213,16 @@ public class HiveScene
         }
     }
 
-    private static GameObject BuildMainMenu(Transform canvas, GameObject achievementsPanel, GameObject settingsPanel, GameObject creditsPanel)
+    private GameObject BuildMainMenu(Transform canvas, GameObject achievementsPanel, GameObject settingsPanel, GameObject creditsPanel)
     {
         var mainMenu = UI("MainMenuPanel", canvas);
-        Wire(Label(UI<Button>("NewGameButton", mainMenu.transform), "NEW_GAME").onClick, achievementsPanel, "SetActive", true);
+        // A new game for each mode: the button chooses the mode, then the bonus achievements open.
+        foreach (var (name, key, mode) in new[] { ("NewGameButton", "NEW_GAME", GameModes.Story), ("NewScenarioButton", "NEW_SCENARIO", GameModes.Scenario_1) })
+        {
+            var newGame = Label(UI<Button>(name, mainMenu.transform), key);
+            Wire(newGame.onClick, Controller, "SetGameMode", (int)mode);
+            Wire(newGame.onClick, achievementsPanel, "SetActive", true);
+        }
         Wire(Label(UI<Button>("SettingsButton", mainMenu.transform), "SETTINGS").onClick, settingsPanel, "SetActive", true);
         var credits = Label(UI<Button>("CreditsButton", mainMenu.transform), "CREDITS");
         Wire(credits.onClick, creditsPanel, "SetActive", true);
@@ -215,13 +245,18 @@ public class HiveScene
         Wire(toggle.onValueChanged, cellScript, "SetActiveAchievement");
         Set(panel, "IngameAchievementPrefab", cell);
 
-        foreach (var name in new[] { "ActivateButton", "ApplyBtn" })
-        {
-            var button = UI<Button>(name, panel.transform);
-            button.gameObject.AddComponent<UINavi>();
-            Wire(button.onClick, panel, name == "ApplyBtn" ? "ApplyButton" : "AchievementActivateButton");
-            Set(panel, name, button.gameObject);
-        }
+        var activate = UI<Button>("ActivateButton", panel.transform);
+        Wire(activate.onClick, panel, "AchievementActivateButton");
+        Set(panel, "ActivateButton", activate.gameObject);
+        Set(panel, "ActivateText", Caption(activate.transform, "ActivateText", "ACTIVATE"));
+        Set(panel, "DeactivateText", Caption(activate.transform, "DeactivateText", "DEACTIVATE"));
+        var apply = Label(UI<Button>("ApplyBtn", panel.transform), "APPLY");
+        Wire(apply.onClick, panel, "ApplyButton");
+        Set(panel, "ApplyBtn", apply.gameObject);
+        // Up and down lead from one button to the other, also past a locked Activate; the keys
+        // start on Apply. Left and right lead into the grid (IngameAchievementsPanel.Awake).
+        Navigation(activate, apply, false);
+        Navigation(apply, activate, true);
         Set(panel, "SpriteBorders", Sprites("Border_", 3));
         Fill(panel);
         return panel;
@@ -256,6 +291,7 @@ public class HiveScene
             {
                 Fill(room);
             }
+            WireButtons(room, "BtnBeeAdd", "BeeAddButton", "BtnBeeRemove", "BeeRemoveButton", "BtnBeeAddAll", "AddAllBeeButton", "BtnBeeRemoveAll", "RemoveAllBeeButton");
             rooms.Add(room);
         }
         Set(Controller, "Rooms", rooms);
@@ -269,6 +305,7 @@ public class HiveScene
             location.Normal = UI<Image>("Normal", location.transform).gameObject;
             // Locations take bees one at a time.
             Fill(location, "BtnBeeAddAll", "BtnBeeRemoveAll");
+            WireButtons(location, "BtnBeeAdd", "BeeAddButton", "BtnBeeRemove", "BeeRemoveButton");
             locations.Add(location);
         }
         Set(Controller, "Locations", locations);
@@ -288,19 +325,44 @@ public class HiveScene
         Set(panel, "GoalPrefab", goal);
         panel.MarketIcon = UI<Button>("MarketIcon", panel.transform);
         Wire(panel.MarketIcon.onClick, panel, "MarketButton");
-        Fill(panel);
+        Part(panel, "ToolTip", panel.transform, "ToolTipText");
+        // ArtifactsGO is the lower bar's Artifacts button.
+        Fill(panel, "ArtifactsGO");
         return panel;
     }
 
     private RoomPanel BuildRoomPanel(Transform canvas)
     {
         var panel = UI<RoomPanel>("RoomPanel", canvas, false);
+        var root = panel.transform;
         Set(panel, "RoomIconSprites", Sprites("RoomIcon_", 8));
-        Set(panel, "ExtractResourceTypes", Toggles(panel, "ExtractResource", 5, "SetExtractResource"));
-        Set(panel, "ResearchTypes", Toggles(panel, "ResearchType", 3, "SetResearchType"));
-        Set(panel, "ResearchStages", Toggles(panel, "ResearchStage", 3, "SetResearchStage"));
-        Set(panel, "BtnUpgradeRoom", UI<Button>("BtnUpgradeRoom", panel.transform).gameObject);
-        Set(panel, "ItemsGrid", UI<ToggleGroup>("ItemsGrid", panel.transform).transform);
+        Set(panel, "BtnUpgradeRoom", Label(UI<Button>("BtnUpgradeRoom", root), "UPGRADE").gameObject);
+        // Each part holds its own texts and buttons, so that they hide with it.
+        Part(panel, "BeeAddPanel", root, "BtnBeeAdd", "BtnBeeRemove", "BeeCount");
+        Part(panel, "ProgressLinePanel", root, "CurrentProgressLine", "NextProgressLine", "CurrentProgressLineValue", "NextProgressLineValue");
+        Part(panel, "BtnRepairRoomPanel", root, "BtnRepairRoom", "CostRepairText");
+        var point = Part(panel, "ResourcePointPanel", root, "CyclesText", "ResourcesText", "WeightText");
+        Set(panel, "ExtractResourceTypes", Toggles(panel, point, "ExtractResource", 5, "SetExtractResource"));
+        Part(panel, "ControlRoomPanel", root, "SensorsValueText", "ChanceValueText", "SensorsProgressLine");
+        Part(panel, "HospitalRoomPanel", root, "PatientsValueText", "HealingSpeedValueText", "HospitalEmpty", "BeeHealPanel");
+        var laboratory = Part(panel, "LaboratoryRoomPanel", root, "ScienceDescription");
+        Set(panel, "ResearchTypes", Toggles(panel, Part(panel, "ResearchTypesPanel", laboratory), "ResearchType", 3, "SetResearchType"));
+        Set(panel, "ResearchStages", Toggles(panel, Part(panel, "ResearchStagesPanel", laboratory), "ResearchStage", 3, "SetResearchStage"));
+        Part(panel, "BtnResearchRoomPanel", laboratory, "BtnResearchRoom", "CostResearchText");
+        Wire(Label(UI<Button>("SciencesButton", laboratory), "SCIENCES").onClick, panel, "OpenSciencesButton");
+        Part(panel, "WorkshopRoomPanel", root, "CurrentShieldValueText", "RepairShieldValueText");
+        Part(panel, "BtnCreateBeeRoomPanel", Part(panel, "IncubatorRoomPanel", root), "BtnCreateBeeRoom", "CostCreateBeeText");
+        var security = Part(panel, "SecurityRoomPanel", root, "SecurityText");
+        Wire(Label(UI<Button>("TrainingFlightButton", security), "TRAINING_FLIGHT").onClick, panel, "RocketBattleTrainingButton");
+        var production = Part(panel, "ProductionRoomPanel", root, "ProductionText", "NoItemText", "ItemNameText", "BtnItemUse");
+        Set(panel, "ItemsGrid", UI<ToggleGroup>("ItemsGrid", production).transform);
+        foreach (var (button, key) in new[] { ("BtnRepairRoom", "REPAIR"), ("BtnResearchRoom", "RESEARCH"), ("BtnCreateBeeRoom", "CREATE_BEE"), ("BtnItemUse", "USE_ITEM") })
+        {
+            Label(Get<Button>(panel, button), key);
+        }
+        WireButtons(panel, "BtnBeeAdd", "BeeAddButton", "BtnBeeRemove", "BeeRemoveButton", "BtnUpgradeRoom", "UpgradeRoomButton", "BtnRepairRoom", "RepairRoomButton",
+            "BtnResearchRoom", "ResearchingButton", "BtnCreateBeeRoom", "CreateBeeButton", "BtnItemUse", "ItemUseButton");
+        CloseButton(root, "RoomCloseButton", panel, "PanelCloseButton");
 
         var item = Prefab("ItemPrefab");
         var itemToggle = item.AddComponent<Toggle>();
@@ -405,8 +467,8 @@ public class HiveScene
     private AssistantPanel BuildAssistantPanel(Transform canvas)
     {
         var panel = UI<AssistantPanel>("AssistantPanel", canvas, false);
-        Set(panel, "Button1", UI<Button>("Button1", panel.transform).gameObject);
-        Set(panel, "Button2", UI<Button>("Button2", panel.transform).gameObject);
+        Part(panel, "Button1", panel.transform, "Button1Text").gameObject.AddComponent<Button>();
+        Part(panel, "Button2", panel.transform, "Button2Text").gameObject.AddComponent<Button>();
         Set(panel, "ButtonObjects1", Children(panel.transform, "ButtonObject1_", 1));
         Set(panel, "ButtonObjects2", Children(panel.transform, "ButtonObject2_", 1));
         Fill(panel);
@@ -422,9 +484,8 @@ public class HiveScene
             clips.Add(new VideoClip("Character_" + i));
         }
         Set(panel, "CharactersClips", clips);
-        var locationImage = UI<Image>("LocationImage", panel.transform);
-        locationImage.gameObject.AddComponent<Animator>();
-        Set(panel, "LocationImage", locationImage);
+        Part(panel, "LocationPanel", panel.transform, "LocationImage");
+        Get<Image>(panel, "LocationImage").gameObject.AddComponent<Animator>();
         Fill(panel);
         return panel;
     }
@@ -504,10 +565,10 @@ public class HiveScene
         return list;
     }
 
-    // Toggles of one group, each calling handler(index) on the panel when it changes.
-    private static List<Toggle> Toggles(Component panel, string name, int count, string handler)
+    // Toggles of one group under parent, each calling handler(index) on the panel when it changes.
+    private static List<Toggle> Toggles(Component panel, Transform parent, string name, int count, string handler)
     {
-        var group = UI<ToggleGroup>(name + "s", panel.transform);
+        var group = UI<ToggleGroup>(name + "s", parent);
         var list = new List<Toggle>();
         for (int i = 0; i < count; i++)
         {
@@ -522,9 +583,46 @@ public class HiveScene
     // A button with a localized caption.
     private static Button Label(Button button, string key)
     {
-        var text = UI<TextMeshProUGUI>("Text", button.transform);
-        Set(text.gameObject.AddComponent<Localize>(), "LocalizeKey", key);
+        Caption(button.transform, "Text", key);
         return button;
+    }
+
+    private static GameObject Caption(Transform parent, string name, string key)
+    {
+        var text = UI<TextMeshProUGUI>(name, parent);
+        Set(text.gameObject.AddComponent<Localize>(), "LocalizeKey", key);
+        return text.gameObject;
+    }
+
+    // A close button on a panel, calling handler on target.
+    private static void CloseButton(Transform panel, string name, UnityEngine.Object target, string handler, params object[] arguments)
+    {
+        Wire(Label(UI<Button>(name, panel), "CLOSE").onClick, target, handler, arguments);
+    }
+
+    // Each button reference of the owner that the scene holds calls its handler on the owner
+    // (pairs of field and handler).
+    private static void WireButtons(Component owner, params string[] buttonsAndHandlers)
+    {
+        for (int i = 0; i < buttonsAndHandlers.Length; i += 2)
+        {
+            object reference = Get<object>(owner, buttonsAndHandlers[i]);
+            Button button = reference is GameObject go ? go.GetComponent<Button>() : (reference as Component)?.GetComponent<Button>();
+            if (button != null)
+            {
+                Wire(button.onClick, owner, buttonsAndHandlers[i + 1]);
+            }
+        }
+    }
+
+    // Up, down and the way past a non-interactable button all lead to other.
+    private static void Navigation(Button button, Button other, bool firstSelected)
+    {
+        var navi = button.gameObject.AddComponent<UINavi>();
+        Set(navi, "Up", other);
+        Set(navi, "Down", other);
+        Set(navi, "SelectedWhenNotInteractable", other);
+        Set(navi, "FirstSelected", firstSelected);
     }
 
     // A call wired in the Inspector.
@@ -535,17 +633,17 @@ public class HiveScene
 
     private static void Set(object target, string field, object value)
     {
-        FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (info == null)
-        {
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-        info.SetValue(target, value);
+        Field(target, field).SetValue(target, value);
     }
 
     private static T Get<T>(object target, string field)
     {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        return (T)Field(target, field).GetValue(target);
+    }
+
+    private static FieldInfo Field(object target, string field)
+    {
+        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? throw new MissingFieldException(target.GetType().Name, field);
     }
 
     // Every serialized reference still unset gets a child object, named after the field, that
@@ -558,24 +656,39 @@ public class HiveScene
             {
                 continue;
             }
-            Type type = field.FieldType;
-            if (type == typeof(GameObject))
-            {
-                field.SetValue(owner, UI(field.Name, owner.transform));
-            }
-            else if (type == typeof(Transform) || type == typeof(RectTransform))
-            {
-                field.SetValue(owner, UI(field.Name, owner.transform).transform);
-            }
-            else if (type == typeof(Material))
-            {
-                field.SetValue(owner, new Material(field.Name));
-            }
-            else if (typeof(Component).IsAssignableFrom(type))
-            {
-                field.SetValue(owner, AddPart(UI(field.Name, owner.transform), type));
-            }
+            Add(owner, field, owner.transform);
         }
+    }
+
+    // The owner's reference named part, made under parent, with the references named by fields made
+    // under it.
+    private static Transform Part(Component owner, string part, Transform parent, params string[] fields)
+    {
+        Transform partTransform = Add(owner, Field(owner, part), parent);
+        foreach (string field in fields)
+        {
+            Add(owner, Field(owner, field), partTransform);
+        }
+        return partTransform;
+    }
+
+    // Sets the reference to a new child of parent, named after the field, that carries the needed
+    // component; returns the child's transform.
+    private static Transform Add(Component owner, FieldInfo field, Transform parent)
+    {
+        Type type = field.FieldType;
+        if (type == typeof(Material))
+        {
+            field.SetValue(owner, new Material(field.Name));
+            return null;
+        }
+        if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
+        {
+            return null;
+        }
+        var go = UI(field.Name, parent);
+        field.SetValue(owner, type == typeof(GameObject) ? go : type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : (object)AddPart(go, type));
+        return go.transform;
     }
 
     private static Component AddPart(GameObject go, Type type)

@@ -196,6 +196,9 @@ public class EventsPanel : MonoBehaviour
     private string ApplyStat(int statKey, Bonus bonus)
     {
         GameController.SetStat(statKey, bonus);
+        GameManager.CanvasGame.GetInterfacePanel().SetBee();
+        GameManager.CanvasGame.GetInterfacePanel().SetDay();
+        GameManager.CanvasGame.GetInterfacePanel().SetBonuses();
         return statKey == GameManager.STAT_EVENT_ONLY ? string.Empty : GameController.GetStatText(statKey, bonus.BonusValue, bonus.DaysCount);
     }
 

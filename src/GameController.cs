@@ -43,8 +43,16 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
+    /// The main menu's new-game buttons choose the mode (a GameModes value) of the next game.
+    /// </summary>
+    public void SetGameMode(int gameMode)
+    {
+        GameManager.GameMode = (GameModes)gameMode;
+    }
+
+    /// <summary>
     /// Starts a new game with the bonus achievements that are active in the profile, shows the hive
-    /// and asks whether to play the tutorial. GameMode stays as chosen, the story game by default.
+    /// and asks whether to play the tutorial. GameMode stays as chosen in the main menu.
     /// </summary>
     public void StartNewGame()
     {
@@ -112,6 +120,7 @@ public class GameController : MonoBehaviour
         // A game before this one may have shown the market and artifacts.
         GameManager.HaveMarket = false;
         GameManager.CanvasGame.GetInterfacePanel().MarketIcon.gameObject.SetActive(false);
+        GameManager.CanvasGame.GetInterfacePanel().MarketIcon.interactable = true;
         GameManager.CanvasGame.GetInterfacePanel().ArtifactsGO.SetActive(false);
         GameManager.MarketDay = GameManager.MARKET_IN_DAYS_COUNT;
         GameManager.RoomAutoUpgrade = 0;
@@ -235,7 +244,8 @@ public class GameController : MonoBehaviour
         {
             return defaultValue;
         }
-        return GameManager.Bonuses[statKey].Sum(x => x.BonusValue);
+        // A bonus whose days have run down to 0 is spent; permanent ones are -1.
+        return GameManager.Bonuses[statKey].Where(x => x.DaysCount != 0).Sum(x => x.BonusValue);
     }
 
     private static int RoomBees(RoomTypes roomType)

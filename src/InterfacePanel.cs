@@ -345,6 +345,12 @@ public class InterfacePanel : MonoBehaviour
         GameManager.GameState = States.Menu;
         GameManager.CanvasGame.GetMenuPanel().SetActive(true);
     }
+    public void MenuCloseButton()
+    {
+        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.GetMenuPanel().SetActive(false);
+        GameManager.GameState = GameManager.OldGameState;
+    }
     public void MarketButton()
     {
         if (GameManager.Tutorial && GameManager.TutorialPhase < 100)

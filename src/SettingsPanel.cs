@@ -7,6 +7,12 @@ using UnityEngine.UI;
 public class SettingsPanel : MonoBehaviour
 {
     [SerializeField] private Image FlagButton;
+    [SerializeField] private LangSystem LangSystem;
+
+    private void OnEnable()
+    {
+        FlagButton.sprite = LangSystem.GetFlag();
+    }
 
     public Image GetFlagButton()
     {

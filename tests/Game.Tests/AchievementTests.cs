@@ -41,13 +41,13 @@ public class AchievementTests
         Select(1);
         Assert.True(Play.Field<GameObject>(Panel, "ActiveAchievementPanel").activeSelf);
         Assert.Contains(GameController.getLocalization("STAT_2") + " +2", Play.Text(Panel, "ActiveAchievementDescription"));
-        Panel.AchievementActivateButton();
+        Play.Click(Panel, "ActivateButton");
         Select(2);
-        Panel.AchievementActivateButton();
+        Play.Click(Panel, "ActivateButton");
         Assert.Equal(new[] { 1, 2 }, SaveLoadScript.Nodes.ActiveIngameAchievements);
         Assert.True(Play.Field<GameObject>(Grid.GetChild(0).GetComponent<IngameAchievementScript>(), "ActiveBorder").activeSelf);
 
-        Panel.ApplyButton();
+        Play.Click(Panel, "ApplyBtn");
         Play.Click("Button2");
         Play.Click("Button1");
         Assert.Equal("12/12", Play.Text(play.Canvas.GetInterfacePanel(), "BeeCount"));
@@ -68,14 +68,14 @@ public class AchievementTests
         {
             Select(group);
             Assert.True(activate.interactable);
-            Panel.AchievementActivateButton();
+            Play.Click(Panel, "ActivateButton");
         }
         Select(5);
         Assert.False(activate.interactable);
         // An active one can always be taken back.
         Select(4);
         Assert.True(activate.interactable);
-        Panel.AchievementActivateButton();
+        Play.Click(Panel, "ActivateButton");
         Assert.Equal(new[] { 1, 2, 3 }, SaveLoadScript.Nodes.ActiveIngameAchievements);
     }
 
@@ -85,8 +85,8 @@ public class AchievementTests
         var play = new Play().NewGame();
         GameManager.BiomaterialCount = 500;
         var roomPanel = play.Canvas.GetRoomPanel().GetComponent<RoomPanel>();
-        roomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_QUEEN);
-        roomPanel.CreateBeeButton();
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_QUEEN);
+        Play.Click(roomPanel, "BtnCreateBeeRoom");
         play.EndDay();
         Assert.Equal(1, SaveLoadScript.Nodes.GameAchievementsLevel[1]);
         // Spending 500 biomaterial also reached level 1 of group 9.

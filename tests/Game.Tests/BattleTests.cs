@@ -94,8 +94,8 @@ public class BattleTests
         GameManager.EnemyBattleShipMinClass = 3;
         GameManager.EnemyBattleShipMaxClass = 3;
         var roomPanel = play.Canvas.GetRoomPanel().GetComponent<RoomPanel>();
-        roomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_SECURITY);
-        roomPanel.RocketBattleTrainingButton();
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_SECURITY);
+        Play.Click("TrainingFlightButton");
 
         var panel = play.Canvas.GetMinigameMisslesPanel();
         Assert.True(panel.gameObject.activeSelf);

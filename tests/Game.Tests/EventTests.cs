@@ -19,7 +19,7 @@ public class EventTests
         play.EndDay();
         if (play.Canvas.GetResultsPanel().gameObject.activeSelf)
         {
-            play.Canvas.GetResultsPanel().SetCloseButton();
+            Play.Click(play.Canvas.GetResultsPanel(), "CloseButton");
         }
     }
 
@@ -30,14 +30,14 @@ public class EventTests
         Events.SetEvent(11);
         Assert.Equal(GameController.getLocalization("EVENT_11"), Description);
         Assert.Equal(new[] { true, true, false }, Answers.Select(x => x.gameObject.activeSelf));
-        Events.AnswerButton(0);
+        Play.Click("AnswerButton_0");
         // Two bees go to the hospital and event 12 is due in two days.
         Assert.Equal(2, GameManager.WoundedBees.Count);
         Assert.Equal(8, GameManager.MaxBeeCount);
         Assert.Equal(2, GameManager.EventInXDays[12]);
         Assert.StartsWith(GameController.getLocalization("EVENT_11_RESULT_1"), Description);
         Assert.Equal(1, GameManager.EventsCompleted[11]);
-        Events.PanelCloseButton();
+        Play.Click(Events, "CloseButton");
         Assert.False(Events.gameObject.activeSelf);
 
         Night(play);
@@ -45,7 +45,7 @@ public class EventTests
         Night(play);
         Assert.True(Events.gameObject.activeSelf);
         Assert.Equal(GameController.getLocalization("EVENT_12"), Description);
-        Events.AnswerButton(0);
+        Play.Click("AnswerButton_0");
         Assert.True(GameManager.HaveMarket);
         Assert.True(play.Canvas.GetInterfacePanel().MarketIcon.gameObject.activeSelf);
         Assert.Empty(GameManager.RoomEvents);
@@ -59,8 +59,15 @@ public class EventTests
         GameManager.EnergogelCount = 5;
         Events.SetEvent(10);
         Assert.Equal(new[] { false, true }, Answers.Take(2).Select(x => x.interactable));
-        Events.AnswerButton(1);
+        Play.Click("AnswerButton_1");
         Assert.Equal(120, GameManager.CrystalsCount);
+
+        // Two bees wounded for three days: the top bar and the bonus strip show it at once.
+        Events.SetEvent(11);
+        Play.Click("AnswerButton_1");
+        var top = play.Canvas.GetInterfacePanel();
+        Assert.Equal("8/8", Play.Text(top, "BeeCount"));
+        Assert.True(Play.Field<Transform>(top, "BonusesPanel").GetChild(0).gameObject.activeSelf);
 
         // Event 37 has no answers: its energogel comes as it opens.
         GameManager.RoomEvents.Add(37);
@@ -83,8 +90,8 @@ public class EventTests
         Assert.Equal(new[] { 1 }, GameManager.OldEventTypes);
 
         // When every candidate shares the last types, one of them still comes.
-        Events.AnswerButton(1);
-        Events.PanelCloseButton();
+        Play.Click("AnswerButton_1");
+        Play.Click(Events, "CloseButton");
         GameManager.OldEventTypes.Clear();
         GameManager.OldEventTypes.Add(3);
         GameManager.DayNum = 6;
@@ -111,28 +118,26 @@ public class EventTests
     [Fact]
     public void AScenarioStartsItsChapterAndItsEventsFollowOneAnother()
     {
-        var play = new Play();
-        GameManager.GameMode = GameModes.Scenario_1;
-        play.NewGame();
+        var play = new Play().NewGame(newGameButton: "NewScenarioButton");
         var chapter = play.Canvas.GetNewChapterPanel();
         Assert.True(chapter.gameObject.activeSelf);
         Assert.Equal(GameController.getLocalization("CHAPTER_1"), Play.Text(chapter, "ChapterText"));
-        chapter.PanelCloseButton();
+        Play.Click("NewChapterCloseButton");
 
         Night(play);
         Assert.Equal(1, GameManager.CurrentScenarioEventNum);
         Assert.Equal(new[] { true, true }, Answers.Take(2).Select(x => x.interactable));
-        Events.AnswerButton(0);
+        Play.Click("AnswerButton_0");
         Assert.Equal(68, GameManager.EnergogelCount);
-        Events.PanelCloseButton();
+        Play.Click(Events, "CloseButton");
         // Answer 1 leads straight to event 2, whose first answer sets a goal and event 3 in 2 days.
         Assert.Equal(2, GameManager.CurrentScenarioEventNum);
         Assert.Equal(1, GameManager.ScenarioEventsCompleted[1]);
-        Events.AnswerButton(0);
+        Play.Click("AnswerButton_0");
         Assert.Equal(new[] { 6 }, GameManager.Goals.Select(x => x.GoalNum));
         Assert.Equal(5, GameManager.Goals[0].Days);
         Assert.Equal(2, GameManager.NextScenarioEvents[3]);
-        Events.PanelCloseButton();
+        Play.Click(Events, "CloseButton");
         Assert.False(Events.gameObject.activeSelf);
         // A countdown of 2 runs out on the third night (no random events meanwhile).
         GameManager.RandomEventsBlocked = true;
@@ -148,17 +153,18 @@ public class EventTests
     [Fact]
     public void AScenarioAnswerIsLockedWhileItsBlockConditionsHold()
     {
-        var play = new Play();
-        GameManager.GameMode = GameModes.Scenario_1;
-        play.NewGame();
+        var play = new Play().NewGame(newGameButton: "NewScenarioButton");
         GameManager.EnergogelCount = 100;
         Events.SetScenarioEvent(1);
         Assert.Equal(new[] { true, false }, Answers.Take(2).Select(x => x.interactable));
 
         // Out of energogel, the scenario ends with its own event.
+        Play.Click("AnswerButton_0");
+        Play.Click(Events, "CloseButton");
+        Play.Click("AnswerButton_0");
+        Play.Click(Events, "CloseButton");
         GameManager.EnergogelCount = 0;
         GameManager.CrystalsCount = 0;
-        Events.PanelCloseButton();
         play.EndDay();
         Assert.Equal(438, GameManager.CurrentScenarioEventNum);
     }
@@ -169,13 +175,13 @@ public class EventTests
         var play = new Play().NewGame();
         // The artifact event gives the ancient key and goal 2 for ten days.
         Events.SetEvent(14);
-        Events.AnswerButton(0);
-        Events.PanelCloseButton();
+        Play.Click("AnswerButton_0");
+        Play.Click(Events, "CloseButton");
         var goals = Play.Field<Transform>(play.Canvas.GetInterfacePanel(), "GoalsPanel");
         Assert.Equal(1, goals.childCount);
 
         GameManager.EnergogelCount = 49;
-        goals.GetChild(0).GetComponent<GoalPrefabScript>().OpenGoalWindow();
+        Play.Click(goals.GetChild(0).GetComponent<Button>());
         var goalPanel = play.Canvas.GetGoalPanel().GetComponent<GoalPanel>();
         Assert.True(goalPanel.gameObject.activeSelf);
         Assert.Equal("10", Play.Text(goalPanel, "DaysText"));
@@ -183,10 +189,10 @@ public class EventTests
         Assert.False(Play.Field<Button>(goalPanel, "BtnCompleteGoal").interactable);
 
         GameManager.EnergogelCount = 60;
-        goalPanel.PanelCloseButton();
-        goals.GetChild(0).GetComponent<GoalPrefabScript>().OpenGoalWindow();
+        Play.Click("GoalCloseButton");
+        Play.Click(goals.GetChild(0).GetComponent<Button>());
         Assert.True(Play.Field<Button>(goalPanel, "BtnCompleteGoal").interactable);
-        goalPanel.CompleteGoalButton();
+        Play.Click(goalPanel, "BtnCompleteGoal");
         Assert.Equal(10, GameManager.EnergogelCount);
         Assert.Equal(0, GameManager.CrystalsCount);
         Assert.Contains(2, GameManager.CompletedGoals);
@@ -202,17 +208,17 @@ public class EventTests
         var top = play.Canvas.GetInterfacePanel();
         Assert.False(top.ArtifactsGO.activeSelf);
         Events.SetEvent(14);
-        Events.AnswerButton(0);
-        Events.PanelCloseButton();
+        Play.Click("AnswerButton_0");
+        Play.Click(Events, "CloseButton");
         Assert.True(top.ArtifactsGO.activeSelf);
 
-        top.ArtifactsButton();
+        Play.Click("ArtifactsButton");
         var panel = play.Canvas.GetArtifactsPanel().GetComponent<ArtifactsPanel>();
         var artifacts = Play.Field<List<GameObject>>(panel, "Artifacts");
         Assert.Equal(new[] { true, false }, artifacts.Take(2).Select(x => x.activeSelf));
         Assert.Equal(GameController.getLocalization("ARTIFACT_0"), Play.Text(panel, "KeyName"));
         Assert.False(play.Canvas.GetInterfaceLowPanel().activeSelf);
-        panel.PanelCloseButton();
+        Play.Click("ArtifactsCloseButton");
         Assert.True(play.Canvas.GetInterfaceLowPanel().activeSelf);
     }
 }

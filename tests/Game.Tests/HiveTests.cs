@@ -14,18 +14,18 @@ public class HiveTests
     public void BeesGoToRoomsAndLocationsAndBack()
     {
         var play = new Play().NewGame();
-        Room(RoomTypes.ROOM_TYPE_PRODUCTION).BeeAddButton();
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_CONTROL);
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeRemoveButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_PRODUCTION), "BtnBeeAdd");
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_CONTROL);
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeRemove");
         Assert.Equal(1, Room(RoomTypes.ROOM_TYPE_CONTROL).BeeCount);
         Assert.Equal("8/10", Play.Text(play.Canvas.GetInterfacePanel(), "BeeCount"));
 
-        Room(RoomTypes.ROOM_TYPE_WORKSHOP).AddAllBeeButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_WORKSHOP), "BtnBeeAddAll");
         Assert.Equal(0, GameController.getBeeCount());
         Assert.False(Play.Field<UnityEngine.UI.Button>(Room(RoomTypes.ROOM_TYPE_SECURITY), "BtnBeeAdd").interactable);
-        Room(RoomTypes.ROOM_TYPE_WORKSHOP).RemoveAllBeeButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_WORKSHOP), "BtnBeeRemoveAll");
 
         // A right click on a room puts every free bee in, the next takes them out.
         Input.PressMouseButton(1);
@@ -37,8 +37,8 @@ public class HiveTests
 
         GameController.SetStat((int)Stats.Locations, new Bonus(1, 0));
         GameController.instance.ChangeLocationState();
-        RoomPanel.SetLocation(0);
-        RoomPanel.BeeAddButton();
+        Play.OpenLocation(0);
+        Play.Click(RoomPanel, "BtnBeeAdd");
         Assert.Equal(1, GameManager.ScoutingLocations[0].BeeCount);
         RoomPanel.ReturnAllBeeFromLocation(0);
         Assert.Equal(0, GameManager.ScoutingLocations[0].BeeCount);
@@ -57,14 +57,14 @@ public class HiveTests
         GameController.SetStat((int)Stats.Locations, new Bonus(1, 0));
         GameController.instance.ChangeLocationState();
         LocationScript location = GameManager.ScoutingLocations[0];
-        RoomPanel.SetLocation(0);
+        Play.OpenLocation(0);
         Assert.Equal("4", Play.Text(RoomPanel, "CyclesText"));
         Assert.Contains("Crystals " + location.Treasures[21], Play.Text(RoomPanel, "ResourcesText"));
         var toggles = Play.Field<System.Collections.Generic.List<UnityEngine.UI.Toggle>>(RoomPanel, "ExtractResourceTypes");
         Assert.False(toggles[3].interactable);
         toggles[2].isOn = true;
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeAddButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeAdd");
         Assert.Contains("20", Play.Text(RoomPanel, "WeightText"));
 
         float crystals = GameManager.CrystalsCount;
@@ -83,9 +83,9 @@ public class HiveTests
     public void EndingTheDayWithFreeBeesFirstRemindsThenRunsTheNight()
     {
         var play = new Play().NewGame();
-        Room(RoomTypes.ROOM_TYPE_CONTROL).AddAllBeeButton();
-        Room(RoomTypes.ROOM_TYPE_CONTROL).BeeRemoveButton();
-        play.Canvas.GetInterfacePanel().EndDayButton(true);
+        Play.Click(Room(RoomTypes.ROOM_TYPE_CONTROL), "BtnBeeAddAll");
+        Play.Click(Room(RoomTypes.ROOM_TYPE_CONTROL), "BtnBeeRemove");
+        Play.Click("EndDayButton");
         Assert.Equal(1, GameManager.DayNum);
         Assert.True(play.Canvas.GetAssistantPanel().gameObject.activeSelf);
 
@@ -109,19 +109,20 @@ public class HiveTests
     public void ClosingTheDayReportOpensTheNextEvent()
     {
         var play = new Play().NewGame();
-        Room(RoomTypes.ROOM_TYPE_CONTROL).AddAllBeeButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_CONTROL), "BtnBeeAddAll");
         for (int night = 0; night < 3; night++)
         {
             if (night == 2)
             {
                 // The radar knows two locations; the third night's report is what the scouts bring.
-                RoomPanel.SetLocation(0);
-                RoomPanel.BeeAddButton();
+                Play.Click(Room(RoomTypes.ROOM_TYPE_CONTROL), "BtnBeeRemove");
+                Play.OpenLocation(0);
+                Play.Click(RoomPanel, "BtnBeeAdd");
             }
             play.EndDay();
             Assert.True(play.Canvas.GetResultsPanel().gameObject.activeSelf);
             Assert.False(play.Canvas.GetEventsPanel().gameObject.activeSelf);
-            play.Canvas.GetResultsPanel().SetCloseButton();
+            Play.Click(play.Canvas.GetResultsPanel(), "CloseButton");
         }
         // Day 3 brings a random story event, shown once the report is closed.
         Assert.True(play.Canvas.GetEventsPanel().gameObject.activeSelf);
@@ -165,13 +166,14 @@ public class HiveTests
         var play = new Play().NewGame();
         GameController.SetStat(GameManager.STAT_BEE, new Bonus(2, 1));
         Assert.Equal(12, GameController.getBeeCount());
-        Room(RoomTypes.ROOM_TYPE_PRODUCTION).AddAllBeeButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_PRODUCTION), "BtnBeeAddAll");
         play.EndDay();
-        // Shown with one day left, the bonus ends the next night.
-        Assert.Equal(12, Room(RoomTypes.ROOM_TYPE_PRODUCTION).BeeCount);
-        play.EndDay();
+        // Its one day is spent: the strip no longer shows it, it lends no bees, and the two are
+        // pulled back the same night; the next night removes it.
+        Assert.Equal(0, Play.Field<Transform>(play.Canvas.GetInterfacePanel(), "BonusesPanel").childCount);
         Assert.Equal(10, Room(RoomTypes.ROOM_TYPE_PRODUCTION).BeeCount);
         Assert.Equal(0, GameController.getBeeCount());
+        play.EndDay();
         Assert.Empty(GameManager.Bonuses[GameManager.STAT_BEE]);
     }
 
@@ -179,7 +181,7 @@ public class HiveTests
     public void ProductionIsCappedByTheCrystalsHeld()
     {
         var play = new Play().NewGame();
-        Room(RoomTypes.ROOM_TYPE_PRODUCTION).AddAllBeeButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_PRODUCTION), "BtnBeeAddAll");
         GameManager.CrystalsCount = 3;
         play.EndDay();
         // 3 crystals at 0.5 a unit make 6 energogel; the upkeep is 12.
@@ -194,10 +196,10 @@ public class HiveTests
         GameController.SetStat(GameManager.STAT_MY_WOUNDED_BEE, new Bonus(2, 0));
         GameManager.WoundedBees[0].Health = 90;
         GameManager.WoundedBees[1].Health = 50;
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_HOSPITAL);
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeAddButton();
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_HOSPITAL);
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeAdd");
         Assert.Equal(35, GameController.getHealingValue());
         play.EndDay();
         // The first patient needs 10 and returns to the hive; the second gets the other 25.
@@ -218,7 +220,7 @@ public class HiveTests
         Assert.Equal(1, GameManager.DayNum);
         Assert.Equal(1, SaveLoadScript.Nodes.GameOverCount);
         Assert.Equal(GameController.getLocalization("EVENT_149"), Play.Text(play.Canvas.GetEventsPanel(), "EventDescription"));
-        play.Canvas.GetEventsPanel().PanelCloseButton();
+        Play.Click(play.Canvas.GetEventsPanel(), "CloseButton");
         Assert.True(play.Canvas.GetMainMenuPanel().activeSelf);
         Assert.False(play.Canvas.GetGamePanel().activeSelf);
     }
@@ -231,8 +233,8 @@ public class HiveTests
         GameController.SetStat(GameManager.STAT_GOAL_ADD, new Bonus(6, 0));
         GameController.SetStat((int)Stats.Locations, new Bonus(1, 0));
         GameController.instance.ChangeLocationState();
-        RoomPanel.SetLocation(0);
-        RoomPanel.BeeAddButton();
+        Play.OpenLocation(0);
+        Play.Click(RoomPanel, "BtnBeeAdd");
         GameManager.ScoutingLocations[0].DaysCount = 1;
         var goals = Play.Field<Transform>(play.Canvas.GetInterfacePanel(), "GoalsPanel");
         Assert.Equal(2, goals.childCount);

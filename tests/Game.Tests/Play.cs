@@ -8,8 +8,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the example's scene in a fresh profile folder and plays it as a player would: a click is
-/// the call of the handler that the scene's button calls.
+/// Starts the example's scene in a fresh profile folder and plays it as a player would, through the
+/// scene's buttons.
 /// </summary>
 public class Play
 {
@@ -35,21 +35,40 @@ public class Play
 
     public GameCanvas Canvas => Scene.Canvas;
 
-    public static void Click(string buttonName) => Engine.Find(buttonName).GetComponent<Button>().onClick.Invoke();
+    public static void Click(string buttonName) => Click(Engine.Find(buttonName).GetComponent<Button>());
 
     /// <summary>
-    /// New game from the main menu with the chosen bonus achievements; the tutorial is declined
-    /// unless asked for, and the start prompt is confirmed.
+    /// Clicks the button that the owner's field holds (a Button, or the object carrying one).
     /// </summary>
-    public Play NewGame(bool tutorial = false, params int[] achievements)
+    public static void Click(object owner, string field)
     {
-        Click("NewGameButton");
+        object value = Field<object>(owner, field);
+        Click(value is GameObject go ? go.GetComponent<Button>() : ((Component)value).GetComponent<Button>());
+    }
+
+    /// <summary>
+    /// A player can click only a button that is on the screen and interactable.
+    /// </summary>
+    public static void Click(Button button)
+    {
+        Assert.True(button.gameObject.activeInHierarchy, button.name + " is not on the screen" + Engine.Dump());
+        Assert.True(button.interactable, button.name + " is not interactable");
+        button.onClick.Invoke();
+    }
+
+    public static void OpenRoom(RoomTypes type) => Click(GameManager.Rooms[type].Normal.GetComponent<Button>());
+
+    public static void OpenLocation(int index) => Click(GameController.instance.GetLocations()[index].Normal.GetComponent<Button>());
+
+    /// <summary>
+    /// New game from the main menu's button for a mode (the story unless another is named); the
+    /// tutorial is declined unless asked for, and the start prompt is confirmed.
+    /// </summary>
+    public Play NewGame(bool tutorial = false, string newGameButton = "NewGameButton")
+    {
+        Click(newGameButton);
         Engine.Frame();
-        foreach (int achievement in achievements)
-        {
-            SaveLoadScript.Nodes.ActiveIngameAchievements.Add(achievement);
-        }
-        Canvas.GetIngameAchievementsPanel().GetComponent<IngameAchievementsPanel>().ApplyButton();
+        Click(Canvas.GetIngameAchievementsPanel().GetComponent<IngameAchievementsPanel>(), "ApplyBtn");
         Engine.Frame();
         if (!tutorial)
         {
@@ -61,11 +80,20 @@ public class Play
     }
 
     /// <summary>
-    /// Ends the day, past the reminder of free bees if it shows.
+    /// Closes the room panel and the last day report if they are open, and ends the day, past the
+    /// reminder of free bees if it shows.
     /// </summary>
     public void EndDay()
     {
-        Canvas.GetInterfacePanel().EndDayButton(true);
+        if (Canvas.GetRoomPanel().activeSelf)
+        {
+            Click("RoomCloseButton");
+        }
+        if (Canvas.GetResultsPanel().gameObject.activeSelf)
+        {
+            Click(Canvas.GetResultsPanel(), "CloseButton");
+        }
+        Click("EndDayButton");
         if (Canvas.GetAssistantPanel().gameObject.activeSelf)
         {
             Click("Button2");

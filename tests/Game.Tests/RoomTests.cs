@@ -22,16 +22,18 @@ public class RoomTests
                              "LaboratoryRoomPanel", "SecurityRoomPanel", "HospitalRoomPanel" };
         for (int room = 0; room < panels.Length; room++)
         {
-            RoomPanel.SetRoom(room);
+            Play.OpenRoom((RoomTypes)room);
             Assert.True(Part(panels[room]).activeSelf, panels[room]);
             Assert.Single(panels, x => Part(x).activeSelf);
+            // A room's texts hide with its part.
+            Assert.Equal(room == 1, Play.Field<TMPro.TMP_Text>(RoomPanel, "ChanceValueText").gameObject.activeInHierarchy);
             var video = Play.Field<UnityEngine.Video.VideoPlayer>(play.Canvas.GetBeeGirlPanel(), "GirlVideo");
             Assert.Equal("Character_" + room, video.clip.name);
         }
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_CONTROL);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_CONTROL);
         Assert.Contains("100", Play.Text(RoomPanel, "SensorsValueText"));
         Assert.Contains("20%", Play.Text(RoomPanel, "ChanceValueText"));
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_SECURITY);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_SECURITY);
         Assert.Contains(" 10<", Play.Text(RoomPanel, "SecurityText"));
         Assert.True(play.Canvas.GetBeeGirlPanel().gameObject.activeSelf);
         Assert.Equal(0, Debug.ErrorCount);
@@ -41,22 +43,22 @@ public class RoomTests
     public void UpgradingARoomSpendsPartsAndAppliesTheNextLevel()
     {
         var play = new Play().NewGame();
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_CONTROL);
-        RoomPanel.UpgradeRoomButton();
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_CONTROL);
+        Play.Click(RoomPanel, "BtnUpgradeRoom");
         var upgrade = play.Canvas.GetUpgradePanel();
         Assert.True(upgrade.gameObject.activeSelf);
         Assert.Equal("2", Play.Text(upgrade, "RoomLVLText"));
         Assert.Equal("100", Play.Text(upgrade, "CostUpgradeText"));
         Assert.StartsWith(GameController.getLocalization("STAT_17") + " +200", Play.Text(upgrade, "UpgradeDescription"));
 
-        upgrade.UpgradeRoomButton();
+        Play.Click(upgrade, "BtnUpgradeRoom");
         Assert.Equal(2, Room(RoomTypes.ROOM_TYPE_CONTROL).RoomLevel);
         Assert.Equal(200, GameManager.PartsCount);
         Assert.Equal(300, GameController.getRadarValue());
         Assert.Equal(1, SaveLoadScript.Nodes.RoomUpgradesCount);
         // The panel moves on to level 3, which costs 200.
         Assert.Equal("200", Play.Text(upgrade, "CostUpgradeText"));
-        upgrade.UpgradeRoomButton();
+        Play.Click(upgrade, "BtnUpgradeRoom");
         Assert.False(upgrade.gameObject.activeSelf);
         Assert.False(Part("BtnUpgradeRoom").GetComponent<Button>().interactable);
         Assert.Equal(0, Debug.ErrorCount);
@@ -67,14 +69,14 @@ public class RoomTests
     {
         var play = new Play().NewGame();
         GameManager.PartsCount = 99;
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_WORKSHOP);
-        RoomPanel.UpgradeRoomButton();
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_WORKSHOP);
+        Play.Click(RoomPanel, "BtnUpgradeRoom");
         Assert.False(Play.Field<Button>(play.Canvas.GetUpgradePanel(), "BtnUpgradeRoom").interactable);
         // A free upgrade (a bonus achievement's) costs nothing.
         GameController.SetStat(GameManager.STAT_ROOM_AUTOUPGRADE, new Bonus(1, 0));
-        RoomPanel.UpgradeRoomButton();
+        Play.Click(RoomPanel, "BtnUpgradeRoom");
         Assert.Equal("0", Play.Text(play.Canvas.GetUpgradePanel(), "CostUpgradeText"));
-        play.Canvas.GetUpgradePanel().UpgradeRoomButton();
+        Play.Click(play.Canvas.GetUpgradePanel(), "BtnUpgradeRoom");
         Assert.Equal(99, GameManager.PartsCount);
         Assert.Equal(0, GameManager.RoomAutoUpgrade);
         Assert.Equal(150, GameController.getHiveShieldMaxValue());
@@ -86,15 +88,15 @@ public class RoomTests
         var play = new Play().NewGame();
         // The meteor event: letting it hit breaks the production room.
         play.Canvas.GetEventsPanel().SetEvent(13);
-        play.Canvas.GetEventsPanel().AnswerButton(1);
+        Play.Click("AnswerButton_1");
         Assert.Equal(RoomStates.Broken, Room(RoomTypes.ROOM_TYPE_PRODUCTION).RoomState);
-        play.Canvas.GetEventsPanel().PanelCloseButton();
+        Play.Click(play.Canvas.GetEventsPanel(), "CloseButton");
         Assert.True(Room(RoomTypes.ROOM_TYPE_PRODUCTION).Broken.activeSelf);
 
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_PRODUCTION);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_PRODUCTION);
         Assert.True(Part("BrokenPanel").activeSelf);
         Assert.Equal("200", Play.Text(RoomPanel, "CostRepairText"));
-        RoomPanel.RepairRoomButton();
+        Play.Click(RoomPanel, "BtnRepairRoom");
         Assert.Equal(RoomStates.Normal, Room(RoomTypes.ROOM_TYPE_PRODUCTION).RoomState);
         Assert.Equal(100, GameManager.PartsCount);
         Assert.False(Room(RoomTypes.ROOM_TYPE_PRODUCTION).Broken.activeSelf);
@@ -106,18 +108,18 @@ public class RoomTests
     public void AResearchIsChosenProgressesAtNightAndApplies()
     {
         var play = new Play().NewGame();
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_LABORATORY);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_LABORATORY);
         // Stage 1 is open; stage 2 needs research 1 or a level 2 laboratory, stage 3 a level 3 one.
         Assert.Equal(new[] { true, false, false }, Toggles("ResearchStages").Select(x => x.interactable));
         Assert.True(Toggles("ResearchStages")[0].isOn);
         Toggles("ResearchTypes")[0].isOn = true;
         Assert.Equal(0, GameManager.ResearchType);
-        RoomPanel.ResearchingButton();
+        Play.Click(RoomPanel, "BtnResearchRoom");
         Assert.Equal(100, GameManager.BiomaterialCount);
         Assert.Equal(1, GameManager.ResearchingScience);
         Assert.True(Room(RoomTypes.ROOM_TYPE_LABORATORY).RoomIcon.activeSelf);
 
-        Room(RoomTypes.ROOM_TYPE_LABORATORY).AddAllBeeButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_LABORATORY), "BtnBeeAddAll");
         Assert.Equal(105, GameController.getNextResearchingValue());
         play.EndDay();
         Assert.Equal(new[] { 1 }, GameManager.ResearchesCompleted);
@@ -127,9 +129,9 @@ public class RoomTests
         Assert.Equal(1, SaveLoadScript.Nodes.CompletedResearchCount);
 
         GameManager.BiomaterialCount = 200;
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_LABORATORY);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_LABORATORY);
         Assert.True(Toggles("ResearchStages")[1].interactable);
-        RoomPanel.OpenSciencesButton();
+        Play.Click("SciencesButton");
         var sciences = play.Canvas.GetSciencePanel();
         Assert.True(sciences.gameObject.activeSelf);
         Assert.Contains("<color=#79DFF3>" + GameController.getLocalization("RESEARCH_NAME_1"), Play.Text(sciences, "SciencesText"));
@@ -140,19 +142,22 @@ public class RoomTests
     public void ATimedResearchBonusLastsTheDaysShown()
     {
         var play = new Play().NewGame();
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_LABORATORY);
-        Toggles("ResearchTypes")[1].isOn = true;
-        RoomPanel.ResearchingButton();
-        Assert.Equal(2, GameManager.ResearchingScience);
-        Room(RoomTypes.ROOM_TYPE_LABORATORY).AddAllBeeButton();
-        play.EndDay();
-        Assert.Equal(30, GameController.getChanceFindLocation(true));
-        for (int night = 0; night < 3; night++)
+        // No story event comes between the nights: each counts as done.
+        foreach (int key in GameManager.GameEventsText.Keys)
         {
-            play.EndDay();
+            GameManager.EventsCompleted[key] = 1;
         }
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_LABORATORY);
+        Toggles("ResearchTypes")[1].isOn = true;
+        Play.Click(RoomPanel, "BtnResearchRoom");
+        Assert.Equal(2, GameManager.ResearchingScience);
+        Play.Click(Room(RoomTypes.ROOM_TYPE_LABORATORY), "BtnBeeAddAll");
+        // Done on the first night, its 3 days are days 2 to 4.
+        play.EndDay();
         Assert.Equal(30, GameController.getChanceFindLocation(true));
         play.EndDay();
+        play.EndDay();
+        Assert.Equal(30, GameController.getChanceFindLocation(true));
         play.EndDay();
         Assert.Equal(20, GameController.getChanceFindLocation(true));
     }
@@ -162,10 +167,10 @@ public class RoomTests
     {
         var play = new Play().NewGame();
         GameManager.BiomaterialCount = 600;
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_QUEEN);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_QUEEN);
         Assert.Equal("20%", Play.Text(RoomPanel, "NextProgressLineValue"));
         Assert.True(Play.Field<Button>(RoomPanel, "BtnCreateBeeRoom").interactable);
-        RoomPanel.CreateBeeButton();
+        Play.Click(RoomPanel, "BtnCreateBeeRoom");
         Assert.Equal(100, GameManager.BiomaterialCount);
         Assert.Equal("100%", Play.Text(RoomPanel, "NextProgressLineValue"));
         Assert.False(Play.Field<Button>(RoomPanel, "BtnCreateBeeRoom").interactable);
@@ -181,13 +186,18 @@ public class RoomTests
     public void TheIncubatorMakesABeeEveryFifthNight()
     {
         var play = new Play().NewGame();
+        // No story event comes between the nights: each counts as done.
+        foreach (int key in GameManager.GameEventsText.Keys)
+        {
+            GameManager.EventsCompleted[key] = 1;
+        }
         for (int night = 0; night < 4; night++)
         {
             play.EndDay();
             GameManager.EnergogelCount = 50;
         }
         Assert.Equal(10, GameManager.MaxBeeCount);
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_QUEEN);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_QUEEN);
         Assert.Equal("80%", Play.Text(RoomPanel, "CurrentProgressLineValue"));
         play.EndDay();
         Assert.Equal(11, GameManager.MaxBeeCount);
@@ -199,7 +209,7 @@ public class RoomTests
         var play = new Play().NewGame();
         GameManager.UserItems[1] = 2;
         GameManager.UserItems[2] = 1;
-        RoomPanel.SetRoom((int)RoomTypes.ROOM_TYPE_PRODUCTION);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_PRODUCTION);
         var grid = Play.Field<Transform>(RoomPanel, "ItemsGrid");
         Assert.Equal(2, grid.childCount);
         Assert.Equal(GameController.getLocalization("ITEM_NAME_1"), Play.Text(RoomPanel, "ItemNameText"));
@@ -207,14 +217,14 @@ public class RoomTests
         // The player picks the second item.
         grid.GetChild(1).GetComponent<ItemScript>().GetToggle().isOn = true;
         Assert.False(grid.GetChild(0).GetComponent<ItemScript>().GetToggle().isOn);
-        RoomPanel.ItemUseButton();
+        Play.Click(RoomPanel, "BtnItemUse");
         Assert.Equal(130, GameManager.CrystalsCount);
         Assert.Equal(320, GameManager.PartsCount);
         Assert.Equal(0, GameManager.UserItems[2]);
         Assert.False(grid.GetChild(1).gameObject.activeSelf);
         Assert.Equal(1, SaveLoadScript.Nodes.ItemsUsedCount);
 
-        RoomPanel.ItemUseButton();
+        Play.Click(RoomPanel, "BtnItemUse");
         Assert.Equal(70, GameManager.EnergogelCount);
         Assert.Equal("1", Play.Text(grid.GetChild(0).GetComponent<ItemScript>(), "CountText"));
         Assert.Equal(0, Debug.ErrorCount);

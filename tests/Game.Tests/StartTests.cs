@@ -43,6 +43,7 @@ public class StartTests
         Assert.Equal("New Game", NewGameLabel().text);
 
         Play.Click("SettingsButton");
+        Assert.Equal("Flag_en_US", Flag(play).sprite.name);
         Play.Click("FlagButton");
         Engine.Frames(2);
 
@@ -168,10 +169,16 @@ public class StartTests
     public void MenuKeepsTheOldStateAndTheMarketOpensEveryFifthNight()
     {
         var play = new Play().NewGame();
+        // No story event comes between the nights: each counts as done.
+        foreach (int key in GameManager.GameEventsText.Keys)
+        {
+            GameManager.EventsCompleted[key] = 1;
+        }
         var top = play.Canvas.GetInterfacePanel();
         Assert.False(top.MarketIcon.gameObject.activeSelf);
         play.Canvas.GetEventsPanel().SetEvent(12);
         Play.Click("AnswerButton_0");
+        Play.Click(play.Canvas.GetEventsPanel(), "CloseButton");
         Assert.True(GameManager.HaveMarket);
         Assert.True(top.MarketIcon.gameObject.activeSelf);
 
@@ -185,6 +192,8 @@ public class StartTests
         Assert.Equal(6, GameManager.DayNum);
         Play.Click("MarketIcon");
         Assert.True(play.Canvas.GetMarketPanel().activeSelf);
+        Play.Click("MarketCloseButton");
+        Assert.False(play.Canvas.GetMarketPanel().activeSelf);
         Night(play);
         Assert.False(top.MarketIcon.interactable);
         top.SetMarketToolTipText();
@@ -194,6 +203,17 @@ public class StartTests
         Assert.Equal(States.Game, GameManager.OldGameState);
         Assert.Equal(States.Menu, GameManager.GameState);
         Assert.True(play.Canvas.GetMenuPanel().activeSelf);
+        Play.Click("MenuCloseButton");
+        Assert.Equal(States.Game, GameManager.GameState);
+        Assert.False(play.Canvas.GetMenuPanel().activeSelf);
+
+        // After a game over, a second game starts with the market open again, as the first did.
+        GameManager.EnergogelCount = 0;
+        GameManager.CrystalsCount = 0;
+        play.EndDay();
+        Play.Click(play.Canvas.GetEventsPanel(), "CloseButton");
+        play.NewGame();
+        Assert.True(top.MarketIcon.interactable);
         Assert.Equal(0, Debug.ErrorCount);
     }
 
@@ -277,17 +297,22 @@ public class StartTests
         Engine.Frame();
         var grid = Grid(play);
         var activate = Engine.Find("ActivateButton");
+        var apply = Engine.Find("ApplyBtn");
+        // With nothing selected the keys start on Apply.
+        Move(GameCanvas.Vertical, -1f);
+        Assert.Same(apply, Selected());
+
         activate.SetActive(false);
         Hover(grid.GetChild(9).gameObject);
         Move(GameCanvas.Horizontal, 1f);
-        Assert.Same(grid.GetChild(0).gameObject, Selected());
+        Assert.Same(apply, Selected());
 
         activate.SetActive(true);
         grid.GetChild(4).GetComponent<Toggle>().isOn = true;
         Assert.False(activate.GetComponent<Button>().interactable);
-        Hover(grid.GetChild(4).gameObject);
-        Move(GameCanvas.Horizontal, 1f);
-        Assert.Same(grid.GetChild(0).gameObject, Selected());
+        Hover(grid.GetChild(14).gameObject);
+        Move(GameCanvas.Vertical, -1f);
+        Assert.Same(apply, Selected());
     }
 
     // ---- job 26: presentation helpers ----
@@ -321,22 +346,22 @@ public class StartTests
         var rooms = play.Canvas.GetRoomPanel().GetComponent<RoomPanel>();
         var upgrade = play.Canvas.GetUpgradePanel();
         var group = Play.Field<Button>(upgrade, "BtnUpgradeRoom").GetComponent<CanvasGroup>();
-        rooms.SetRoom(2);
-        rooms.UpgradeRoomButton();
-        upgrade.UpgradeRoomButton();
-        upgrade.UpgradeRoomButton();
+        Play.OpenRoom((RoomTypes)2);
+        Play.Click(rooms, "BtnUpgradeRoom");
+        Play.Click(upgrade, "BtnUpgradeRoom");
+        Play.Click(upgrade, "BtnUpgradeRoom");
         Assert.Equal(0, GameManager.PartsCount);
-        rooms.SetRoom(3);
-        rooms.UpgradeRoomButton();
+        Play.OpenRoom((RoomTypes)3);
+        Play.Click(rooms, "BtnUpgradeRoom");
         Engine.Frame();
         Assert.Equal(0.4f, group.alpha);
         GameController.SetStat(GameManager.STAT_PARTS, new Bonus(100, 0));
-        rooms.UpgradeRoomButton();
+        Play.Click(rooms, "BtnUpgradeRoom");
         Engine.Frame();
         Assert.Equal(1f, group.alpha);
 
         GameController.SetStat(GameManager.STAT_MY_WOUNDED_BEE, new Bonus(1, 0));
-        rooms.SetRoom((int)RoomTypes.ROOM_TYPE_HOSPITAL);
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_HOSPITAL);
         var row = Play.Field<Transform>(rooms, "BeeHealPanel").GetChild(0).GetComponent<WoundedBeeScript>();
         var bee = GameManager.WoundedBees[0];
         Assert.Equal(GameController.getLocalization("BEE_NAME_" + bee.Name) + "-" + bee.Num, Play.Text(row, "NameText"));
@@ -380,11 +405,14 @@ public class StartTests
         Engine.Frame();
     }
 
-    // Ends the day and closes the report.
+    // Ends the day and closes the report if the night brought one.
     private static void Night(Play play)
     {
         play.EndDay();
-        play.Canvas.GetResultsPanel().SetCloseButton();
+        if (play.Canvas.GetResultsPanel().gameObject.activeSelf)
+        {
+            Play.Click(play.Canvas.GetResultsPanel(), "CloseButton");
+        }
         Engine.Frame();
     }
 }

@@ -11,7 +11,7 @@ public class TutorialTests
     private static RoomScript Room(RoomTypes type) => GameManager.Rooms[type];
     private static int Phase => GameManager.TutorialPhase;
 
-    private static void Open(RoomTypes type) => RoomPanel.SetRoom((int)type);
+    private static void Open(RoomTypes type) => Play.OpenRoom(type);
 
     // Presses the tutorial's next button n times; it must be on the screen each time.
     private static void Next(int n = 1)
@@ -26,7 +26,7 @@ public class TutorialTests
     private static void CloseResult(Play play)
     {
         Assert.True(play.Canvas.GetResultsPanel().gameObject.activeSelf);
-        play.Canvas.GetResultsPanel().SetCloseButton();
+        Play.Click(play.Canvas.GetResultsPanel(), "CloseButton");
     }
 
     private static string AssistantKey(Play play, string field)
@@ -51,20 +51,20 @@ public class TutorialTests
     {
         var play = StartTutorial();
         Open(RoomTypes.ROOM_TYPE_CONTROL);
-        RoomPanel.BeeAddButton();
-        RoomPanel.PanelCloseButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click("RoomCloseButton");
         Open(RoomTypes.ROOM_TYPE_PRODUCTION);
-        RoomPanel.BeeAddButton();
-        RoomPanel.UpgradeRoomButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnUpgradeRoom");
         Assert.Equal(Tutorial.ROOM_MODERNIZATE3, Phase);
-        play.Canvas.GetUpgradePanel().UpgradeRoomButton();
+        Play.Click(play.Canvas.GetUpgradePanel(), "BtnUpgradeRoom");
         Assert.Equal(2, Room(RoomTypes.ROOM_TYPE_PRODUCTION).RoomLevel);
         Assert.False(play.Canvas.GetUpgradePanel().gameObject.activeSelf);
-        RoomPanel.PanelCloseButton();
+        Play.Click("RoomCloseButton");
 
         Open(RoomTypes.ROOM_TYPE_LABORATORY);
-        RoomPanel.ResearchingButton();
-        RoomPanel.PanelCloseButton();
+        Play.Click(RoomPanel, "BtnResearchRoom");
+        Play.Click("RoomCloseButton");
         Assert.Equal(Tutorial.ADD_BEE_RMB, Phase);
         Input.PressMouseButton(1);
         Engine.Frame();
@@ -79,23 +79,23 @@ public class TutorialTests
         CloseResult(play);
         Assert.Equal(Tutorial.REMOVE_BEE, Phase);
         // Only the laboratory gives bees back now, until two are free.
-        Room(RoomTypes.ROOM_TYPE_CONTROL).BeeRemoveButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_CONTROL), "BtnBeeRemove");
         Assert.Equal(1, Room(RoomTypes.ROOM_TYPE_CONTROL).BeeCount);
-        Room(RoomTypes.ROOM_TYPE_LABORATORY).BeeRemoveButton();
-        Room(RoomTypes.ROOM_TYPE_LABORATORY).BeeRemoveButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_LABORATORY), "BtnBeeRemove");
+        Play.Click(Room(RoomTypes.ROOM_TYPE_LABORATORY), "BtnBeeRemove");
 
         // The night found a location; two bees go there.
         Assert.Equal(Tutorial.ADD_BEE_TO_LOCATION1, Phase);
-        RoomPanel.SetLocation(0);
+        Play.OpenLocation(0);
         Next();
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeAddButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeAdd");
         Assert.Equal(2, GameManager.ScoutingLocations[0].BeeCount);
         Next(4);
         Assert.False(play.Canvas.GetRoomPanel().activeSelf);
 
         Open(RoomTypes.ROOM_TYPE_SECURITY);
-        RoomPanel.RocketBattleTrainingButton();
+        Play.Click("TrainingFlightButton");
         // The rockets wait while the tutorial explains the battle.
         Engine.Seconds(2f);
         Assert.Equal(0, GameManager.EnemyAllMisslesCount);
@@ -135,23 +135,23 @@ public class TutorialTests
         var play = StartTutorial();
         Open(RoomTypes.ROOM_TYPE_PRODUCTION);
         Assert.False(play.Canvas.GetRoomPanel().activeSelf);
-        play.Canvas.GetInterfacePanel().EndDayButton(true);
+        Play.Click("EndDayButton");
         Assert.False(play.Canvas.GetAssistantPanel().gameObject.activeSelf);
         Assert.Equal(1, GameManager.DayNum);
         play.Canvas.GetInterfacePanel().MarketButton();
         Assert.False(play.Canvas.GetMarketPanel().activeSelf);
-        Room(RoomTypes.ROOM_TYPE_SECURITY).BeeAddButton();
-        Room(RoomTypes.ROOM_TYPE_SECURITY).AddAllBeeButton();
+        Play.Click(Room(RoomTypes.ROOM_TYPE_SECURITY), "BtnBeeAdd");
+        Play.Click(Room(RoomTypes.ROOM_TYPE_SECURITY), "BtnBeeAddAll");
         Assert.Equal(0, Room(RoomTypes.ROOM_TYPE_SECURITY).BeeCount);
         Assert.Equal(Tutorial.ADD_BEE_TO_CONTROL1, Phase);
 
         // The control room takes one bee and keeps it.
         Open(RoomTypes.ROOM_TYPE_CONTROL);
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeAddButton();
-        RoomPanel.BeeRemoveButton();
-        Room(RoomTypes.ROOM_TYPE_CONTROL).BeeRemoveButton();
-        Room(RoomTypes.ROOM_TYPE_CONTROL).RemoveAllBeeButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnBeeRemove");
+        Play.Click(Room(RoomTypes.ROOM_TYPE_CONTROL), "BtnBeeRemove");
+        Play.Click(Room(RoomTypes.ROOM_TYPE_CONTROL), "BtnBeeRemoveAll");
         Assert.Equal(1, Room(RoomTypes.ROOM_TYPE_CONTROL).BeeCount);
         Assert.Equal(Tutorial.ADD_BEE_TO_CONTROL3, Phase);
         Assert.Equal(0, Debug.ErrorCount);
@@ -162,11 +162,11 @@ public class TutorialTests
     {
         var play = StartTutorial();
         Open(RoomTypes.ROOM_TYPE_CONTROL);
-        RoomPanel.BeeAddButton();
-        RoomPanel.PanelCloseButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click("RoomCloseButton");
         Room(RoomTypes.ROOM_TYPE_PRODUCTION).RoomLevel = 3;
         Open(RoomTypes.ROOM_TYPE_PRODUCTION);
-        RoomPanel.BeeAddButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
         Assert.Equal(Tutorial.ROOM_MODERNIZATE5, Phase);
         Assert.False(play.Canvas.GetUpgradePanel().gameObject.activeSelf);
         Assert.Equal(0, Debug.ErrorCount);
@@ -177,17 +177,17 @@ public class TutorialTests
     {
         var play = StartTutorial();
         Open(RoomTypes.ROOM_TYPE_CONTROL);
-        RoomPanel.BeeAddButton();
-        RoomPanel.PanelCloseButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click("RoomCloseButton");
         GameManager.PartsCount = 0;
         Open(RoomTypes.ROOM_TYPE_PRODUCTION);
-        RoomPanel.BeeAddButton();
-        RoomPanel.UpgradeRoomButton();
+        Play.Click(RoomPanel, "BtnBeeAdd");
+        Play.Click(RoomPanel, "BtnUpgradeRoom");
         Assert.Equal(Tutorial.ROOM_MODERNIZATE5, Phase);
         Assert.True(play.Canvas.GetUpgradePanel().gameObject.activeSelf);
         Assert.False(Play.Field<UnityEngine.UI.Button>(play.Canvas.GetUpgradePanel(), "BtnUpgradeRoom").interactable);
-        play.Canvas.GetUpgradePanel().PanelCloseButton();
-        RoomPanel.PanelCloseButton();
+        Play.Click("UpgradeCloseButton");
+        Play.Click("RoomCloseButton");
         Assert.Equal(Tutorial.RESEARCH_ADD1, Phase);
         Assert.Equal(1, Room(RoomTypes.ROOM_TYPE_PRODUCTION).RoomLevel);
     }
