@@ -606,13 +606,20 @@ public class HiveScene
     {
         for (int i = 0; i < buttonsAndHandlers.Length; i += 2)
         {
-            object reference = Get<object>(owner, buttonsAndHandlers[i]);
-            Button button = reference is GameObject go ? go.GetComponent<Button>() : (reference as Component)?.GetComponent<Button>();
+            Button button = ButtonOf(owner, buttonsAndHandlers[i]);
             if (button != null)
             {
                 Wire(button.onClick, owner, buttonsAndHandlers[i + 1]);
             }
         }
+    }
+
+    // The button that the owner's field holds (a Button, or the object carrying one); null where the
+    // scene leaves the field empty.
+    public static Button ButtonOf(object owner, string field)
+    {
+        object reference = Get<object>(owner, field);
+        return reference is GameObject go ? go.GetComponent<Button>() : (reference as Component)?.GetComponent<Button>();
     }
 
     // Up, down and the way past a non-interactable button all lead to other.

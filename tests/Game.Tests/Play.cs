@@ -28,7 +28,6 @@ public class Play
         Environment.SetEnvironmentVariable("HIVE_DATA_PATH", DataPath);
         Engine.Reset();
         UnityEngine.Random.InitState(7);
-        GameManager.GameMode = GameModes.Story;
         Scene = HiveScene.Load();
         Engine.Frames(2);
     }
@@ -40,20 +39,27 @@ public class Play
     /// <summary>
     /// Clicks the button that the owner's field holds (a Button, or the object carrying one).
     /// </summary>
-    public static void Click(object owner, string field)
-    {
-        object value = Field<object>(owner, field);
-        Click(value is GameObject go ? go.GetComponent<Button>() : ((Component)value).GetComponent<Button>());
-    }
+    public static void Click(object owner, string field) => Click(HiveScene.ButtonOf(owner, field));
 
     /// <summary>
     /// A player can click only a button that is on the screen and interactable.
     /// </summary>
     public static void Click(Button button)
     {
-        Assert.True(button.gameObject.activeInHierarchy, button.name + " is not on the screen" + Engine.Dump());
+        Assert.True(button.gameObject.activeInHierarchy, button.name + " is not on the screen:\n" + Engine.Dump());
         Assert.True(button.interactable, button.name + " is not interactable");
         button.onClick.Invoke();
+    }
+
+    /// <summary>
+    /// No story event comes between the nights: each counts as done.
+    /// </summary>
+    public static void NoStoryEvents()
+    {
+        foreach (int key in GameManager.GameEventsText.Keys)
+        {
+            GameManager.EventsCompleted[key] = 1;
+        }
     }
 
     public static void OpenRoom(RoomTypes type) => Click(GameManager.Rooms[type].Normal.GetComponent<Button>());

@@ -142,11 +142,7 @@ public class RoomTests
     public void ATimedResearchBonusLastsTheDaysShown()
     {
         var play = new Play().NewGame();
-        // No story event comes between the nights: each counts as done.
-        foreach (int key in GameManager.GameEventsText.Keys)
-        {
-            GameManager.EventsCompleted[key] = 1;
-        }
+        Play.NoStoryEvents();
         Play.OpenRoom(RoomTypes.ROOM_TYPE_LABORATORY);
         Toggles("ResearchTypes")[1].isOn = true;
         Play.Click(RoomPanel, "BtnResearchRoom");
@@ -186,11 +182,7 @@ public class RoomTests
     public void TheIncubatorMakesABeeEveryFifthNight()
     {
         var play = new Play().NewGame();
-        // No story event comes between the nights: each counts as done.
-        foreach (int key in GameManager.GameEventsText.Keys)
-        {
-            GameManager.EventsCompleted[key] = 1;
-        }
+        Play.NoStoryEvents();
         for (int night = 0; night < 4; night++)
         {
             play.EndDay();

@@ -169,11 +169,7 @@ public class StartTests
     public void MenuKeepsTheOldStateAndTheMarketOpensEveryFifthNight()
     {
         var play = new Play().NewGame();
-        // No story event comes between the nights: each counts as done.
-        foreach (int key in GameManager.GameEventsText.Keys)
-        {
-            GameManager.EventsCompleted[key] = 1;
-        }
+        Play.NoStoryEvents();
         var top = play.Canvas.GetInterfacePanel();
         Assert.False(top.MarketIcon.gameObject.activeSelf);
         play.Canvas.GetEventsPanel().SetEvent(12);
