@@ -14,7 +14,8 @@ using UnityEngine.Video;
 /// profile, the text tables, Steam, the canvas with its panels (inactive until the game opens them),
 /// the game controller with the tutorial, the rooms and location views, the rocket minigame and the
 /// prefabs. References the scene sets by hand are set here; every other reference gets a child object
-/// carrying the needed component. Art is blank placeholders.
+/// carrying the needed component. Buttons and event triggers call their handlers as the Inspector
+/// wires them. Art is blank placeholders.
 /// </summary>
 public class HiveScene
 {
@@ -73,7 +74,7 @@ public class HiveScene
         var achievementsPanel = BuildAchievementsPanel(canvas);
         var gamePanel = BuildGamePanel(canvas);
         var interfacePanel = BuildInterfacePanel(canvas);
-        var roomPanel = BuildRoomPanel(canvas);
+        var roomPanel = BuildRoomPanel(canvas, interfacePanel);
         var minigame = BuildMinigame(canvas);
 
         var lowPanel = UI("InterfaceLowPanel", canvas, false);
@@ -98,7 +99,7 @@ public class HiveScene
 
         var eventsPanel = BuildEventsPanel(canvas);
         var assistantPanel = BuildAssistantPanel(canvas);
-        var beeGirlPanel = BuildBeeGirlPanel(canvas);
+        var beeGirlPanel = BuildBeeGirlPanel(canvas, interfacePanel);
 
         var goalPanel = UI<GoalPanel>("GoalPanel", canvas, false);
         Fill(goalPanel);
@@ -126,6 +127,8 @@ public class HiveScene
         var completeAchievementPanel = UI<CompleteAchievementPanel>("CompleteAchievementPanel", canvas, false);
         Set(completeAchievementPanel, "SpriteBorders", Sprites("Border_", 3));
         Fill(completeAchievementPanel);
+        OnPointer(completeAchievementPanel.gameObject, EventTriggerType.PointerEnter, completeAchievementPanel, "SetToolTipText");
+        ToolTip(completeAchievementPanel.gameObject, interfacePanel);
 
         var mainMenu = BuildMainMenu(canvas, achievementsPanel.gameObject, settingsPanel.gameObject, creditsPanel.gameObject);
         BuildTutorial(canvas, tutorial);
@@ -168,15 +171,22 @@ public class HiveScene
         Set(Canvas, "GamePanel", gamePanel);
         Set(Canvas, "ArtifactsPanel", artifactsPanel.gameObject);
 
-        // A click on a room or a found location opens it in the room panel.
+        // A click on a room or a found location opens it in the room panel, a right click moves all
+        // its bees; a room knows when the pointer is over it, a location shows its name.
         foreach (var room in Get<List<RoomScript>>(Controller, "Rooms"))
         {
             Wire(room.Normal.AddComponent<Button>().onClick, roomPanel, "SetRoom", (int)room.RoomType);
+            OnPointer(room.Normal, EventTriggerType.PointerClick, roomPanel, "ReturnAllBee", (int)room.RoomType);
+            OnPointer(room.Normal, EventTriggerType.PointerEnter, roomPanel, "RoomTouchOn", (int)room.RoomType);
+            OnPointer(room.Normal, EventTriggerType.PointerExit, roomPanel, "RoomTouchOff", (int)room.RoomType);
         }
         var locations = Get<List<RoomScript>>(Controller, "Locations");
         for (int i = 0; i < locations.Count; i++)
         {
             Wire(locations[i].Normal.AddComponent<Button>().onClick, roomPanel, "SetLocation", i);
+            OnPointer(locations[i].Normal, EventTriggerType.PointerClick, roomPanel, "ReturnAllBeeFromLocation", i);
+            OnPointer(locations[i].Normal, EventTriggerType.PointerEnter, interfacePanel, "SetToolTipLocation", i);
+            OnPointer(locations[i].Normal, EventTriggerType.PointerExit, interfacePanel, "DisableToolTip");
         }
 
         var sprites = new List<Sprite>();
@@ -245,7 +255,8 @@ public class HiveScene
         Wire(toggle.onValueChanged, cellScript, "SetActiveAchievement");
         Set(panel, "IngameAchievementPrefab", cell);
 
-        var activate = UI<Button>("ActivateButton", panel.transform);
+        // Activate shows with the chosen achievement's details.
+        var activate = UI<Button>("ActivateButton", Part(panel, "ActiveAchievementPanel", panel.transform, "ActiveAchievementIcon", "ActiveAchievementIconBorder", "ActiveAchievementDescription"));
         Wire(activate.onClick, panel, "AchievementActivateButton");
         Set(panel, "ActivateButton", activate.gameObject);
         Set(panel, "ActivateText", Caption(activate.transform, "ActivateText", "ACTIVATE"));
@@ -253,8 +264,8 @@ public class HiveScene
         var apply = Label(UI<Button>("ApplyBtn", panel.transform), "APPLY");
         Wire(apply.onClick, panel, "ApplyButton");
         Set(panel, "ApplyBtn", apply.gameObject);
-        // Up and down lead from one button to the other, also past a locked Activate; the keys
-        // start on Apply. Left and right lead into the grid (IngameAchievementsPanel.Awake).
+        // Up and down lead from one button to the other, also past a hidden or locked Activate; the
+        // keys start on Apply. Left and right lead into the grid (IngameAchievementsPanel.Awake).
         Navigation(activate, apply, false);
         Navigation(apply, activate, true);
         Set(panel, "SpriteBorders", Sprites("Border_", 3));
@@ -282,13 +293,15 @@ public class HiveScene
             var decor = UI("Decor", room.Normal.transform);
             decor.AddComponent<Animator>();
             Set(decor.AddComponent<AnimStartRandom>(), "AnimName", "Idle");
-            // The queen's room holds no bees, so it has no bee buttons.
+            // The queen's room holds no bees, so it has no bee buttons; the others' hide with their
+            // BeeAddPanel.
             if (room.RoomType == RoomTypes.ROOM_TYPE_QUEEN)
             {
-                Fill(room, "BeeAddPanel", "LocationNum");
+                Fill(room, "BeeAddPanel", "BtnBeeAdd", "BtnBeeRemove", "BtnBeeAddAll", "BtnBeeRemoveAll");
             }
             else
             {
+                Part(room, "BeeAddPanel", room.transform, "BtnBeeAdd", "BtnBeeRemove", "BtnBeeAddAll", "BtnBeeRemoveAll");
                 Fill(room);
             }
             WireButtons(room, "BtnBeeAdd", "BeeAddButton", "BtnBeeRemove", "BeeRemoveButton", "BtnBeeAddAll", "AddAllBeeButton", "BtnBeeRemoveAll", "RemoveAllBeeButton");
@@ -304,6 +317,7 @@ public class HiveScene
             Set(location, "LocationNum", i);
             location.Normal = UI<Image>("Normal", location.transform).gameObject;
             // Locations take bees one at a time.
+            Part(location, "BeeAddPanel", location.transform, "BtnBeeAdd", "BtnBeeRemove");
             Fill(location, "BtnBeeAddAll", "BtnBeeRemoveAll");
             WireButtons(location, "BtnBeeAdd", "BeeAddButton", "BtnBeeRemove", "BeeRemoveButton");
             locations.Add(location);
@@ -316,7 +330,11 @@ public class HiveScene
     {
         var panel = UI<InterfacePanel>("InterfacePanel", canvas, false);
         var bonus = Prefab("BonusPrefab");
-        Fill(bonus.AddComponent<BonusPrefabScript>());
+        var bonusScript = bonus.AddComponent<BonusPrefabScript>();
+        Fill(bonusScript);
+        // A prefab reaches the tooltip through its own script.
+        OnPointer(bonus, EventTriggerType.PointerEnter, bonusScript, "SetToolTipText");
+        ToolTip(bonus, bonusScript);
         Set(panel, "BonusPrefab", bonus);
         var goal = Prefab("GoalPrefab");
         var goalScript = goal.AddComponent<GoalPrefabScript>();
@@ -326,12 +344,22 @@ public class HiveScene
         panel.MarketIcon = UI<Button>("MarketIcon", panel.transform);
         Wire(panel.MarketIcon.onClick, panel, "MarketButton");
         Part(panel, "ToolTip", panel.transform, "ToolTipText");
+        // The top bar's counters hide with it; hovering a counter or the market explains it.
+        var top = Part(panel, "TopPanel", panel.transform, "DayNumText", "EnergogelCount", "CrystalsCount", "BiomaterialCount", "PartsCount", "BeeCount", "NeedHoneyCount");
+        Part(panel, "WoundedBeePanel", top, "WoundedBeeCount");
+        foreach (var (counter, handler) in new[] { ("EnergogelCount", "SetEnergogelToolTipText"), ("CrystalsCount", "SetCrystalsToolTipText"),
+            ("BiomaterialCount", "SetBiomaterialToolTipText"), ("PartsCount", "SetPartsToolTipText"), ("BeeCount", "SetBeesToolTipText"), ("MarketIcon", "SetMarketToolTipText") })
+        {
+            var go = Get<Component>(panel, counter).gameObject;
+            OnPointer(go, EventTriggerType.PointerEnter, panel, handler);
+            ToolTip(go, panel);
+        }
         // ArtifactsGO is the lower bar's Artifacts button.
         Fill(panel, "ArtifactsGO");
         return panel;
     }
 
-    private RoomPanel BuildRoomPanel(Transform canvas)
+    private RoomPanel BuildRoomPanel(Transform canvas, InterfacePanel interfacePanel)
     {
         var panel = UI<RoomPanel>("RoomPanel", canvas, false);
         var root = panel.transform;
@@ -346,7 +374,13 @@ public class HiveScene
         Part(panel, "ControlRoomPanel", root, "SensorsValueText", "ChanceValueText", "SensorsProgressLine");
         Part(panel, "HospitalRoomPanel", root, "PatientsValueText", "HealingSpeedValueText", "HospitalEmpty", "BeeHealPanel");
         var laboratory = Part(panel, "LaboratoryRoomPanel", root, "ScienceDescription");
-        Set(panel, "ResearchTypes", Toggles(panel, Part(panel, "ResearchTypesPanel", laboratory), "ResearchType", 3, "SetResearchType"));
+        var researchTypes = Toggles(panel, Part(panel, "ResearchTypesPanel", laboratory), "ResearchType", 3, "SetResearchType");
+        Set(panel, "ResearchTypes", researchTypes);
+        for (int i = 0; i < researchTypes.Count; i++)
+        {
+            OnPointer(researchTypes[i].gameObject, EventTriggerType.PointerEnter, interfacePanel, "SetToolTip", "RESEARCH_TYPE_" + i);
+            OnPointer(researchTypes[i].gameObject, EventTriggerType.PointerExit, interfacePanel, "DisableToolTip");
+        }
         Set(panel, "ResearchStages", Toggles(panel, Part(panel, "ResearchStagesPanel", laboratory), "ResearchStage", 3, "SetResearchStage"));
         Part(panel, "BtnResearchRoomPanel", laboratory, "BtnResearchRoom", "CostResearchText");
         Wire(Label(UI<Button>("SciencesButton", laboratory), "SCIENCES").onClick, panel, "OpenSciencesButton");
@@ -467,15 +501,20 @@ public class HiveScene
     private AssistantPanel BuildAssistantPanel(Transform canvas)
     {
         var panel = UI<AssistantPanel>("AssistantPanel", canvas, false);
-        Part(panel, "Button1", panel.transform, "Button1Text").gameObject.AddComponent<Button>();
-        Part(panel, "Button2", panel.transform, "Button2Text").gameObject.AddComponent<Button>();
+        // Hovering a button shows its own marks.
+        var button1 = Part(panel, "Button1", panel.transform, "Button1Text").gameObject;
+        button1.AddComponent<Button>();
+        OnPointer(button1, EventTriggerType.PointerEnter, panel, "SetButton1");
+        var button2 = Part(panel, "Button2", panel.transform, "Button2Text").gameObject;
+        button2.AddComponent<Button>();
+        OnPointer(button2, EventTriggerType.PointerEnter, panel, "SetButton2");
         Set(panel, "ButtonObjects1", Children(panel.transform, "ButtonObject1_", 1));
         Set(panel, "ButtonObjects2", Children(panel.transform, "ButtonObject2_", 1));
         Fill(panel);
         return panel;
     }
 
-    private BeeGirlPanel BuildBeeGirlPanel(Transform canvas)
+    private BeeGirlPanel BuildBeeGirlPanel(Transform canvas, InterfacePanel interfacePanel)
     {
         var panel = UI<BeeGirlPanel>("BeeGirlPanel", canvas, false);
         var clips = new List<VideoClip>();
@@ -487,6 +526,10 @@ public class HiveScene
         Part(panel, "LocationPanel", panel.transform, "LocationImage");
         Get<Image>(panel, "LocationImage").gameObject.AddComponent<Animator>();
         Fill(panel);
+        // Hovering the character shows her line.
+        var girl = Get<VideoPlayer>(panel, "GirlVideo").gameObject;
+        OnPointer(girl, EventTriggerType.PointerEnter, interfacePanel, "SetToolTip", "");
+        OnPointer(girl, EventTriggerType.PointerExit, interfacePanel, "DisableToolTip");
         return panel;
     }
 
@@ -630,6 +673,31 @@ public class HiveScene
         Set(navi, "Down", other);
         Set(navi, "SelectedWhenNotInteractable", other);
         Set(navi, "FirstSelected", firstSelected);
+    }
+
+    // A pointer event of the object calls the handler on target, as an entry of its event trigger.
+    private static void OnPointer(GameObject go, EventTriggerType type, UnityEngine.Object target, string method, params object[] arguments)
+    {
+        var trigger = go.GetComponent<EventTrigger>();
+        if (trigger == null)
+        {
+            trigger = go.AddComponent<EventTrigger>();
+        }
+        var entry = trigger.triggers.Find(x => x.eventID == type);
+        if (entry == null)
+        {
+            entry = new EventTrigger.Entry { eventID = type };
+            trigger.triggers.Add(entry);
+        }
+        Wire(entry.callback, target, method, arguments);
+    }
+
+    // The tooltip that the object's hover wrote shows (EnableToolTip on target) until the pointer
+    // leaves (DisableToolTip).
+    private static void ToolTip(GameObject go, UnityEngine.Object target)
+    {
+        OnPointer(go, EventTriggerType.PointerEnter, target, "EnableToolTip");
+        OnPointer(go, EventTriggerType.PointerExit, target, "DisableToolTip");
     }
 
     // A call wired in the Inspector.

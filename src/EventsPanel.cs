@@ -180,7 +180,6 @@ public class EventsPanel : MonoBehaviour
         }
         GameController.instance.ChangeRoomState();
         GameController.instance.ChangeLocationState();
-        RoomScript.RoomBeeChange();
     }
 
     private string ApplyStats(Dictionary<int, Bonus> stats)
@@ -196,6 +195,11 @@ public class EventsPanel : MonoBehaviour
     private string ApplyStat(int statKey, Bonus bonus)
     {
         GameController.SetStat(statKey, bonus);
+        // Only a battle that a scenario event starts is a scenario battle.
+        if (statKey == GameManager.STAT_MINIGAME_ROCKET_START)
+        {
+            GameManager.ScenarioSpaceBattle = _scenarioEvent;
+        }
         GameManager.CanvasGame.GetInterfacePanel().SetBee();
         GameManager.CanvasGame.GetInterfacePanel().SetDay();
         GameManager.CanvasGame.GetInterfacePanel().SetBonuses();

@@ -173,7 +173,6 @@ public class GameController : MonoBehaviour
         GameManager.CanvasGame.GetInterfaceLowPanel().SetActive(true);
         ChangeRoomState();
         ChangeLocationState();
-        RoomScript.RoomBeeChange();
         GameManager.CanvasGame.GetInterfacePanel().SetDay();
         GameManager.CanvasGame.GetInterfacePanel().SetBee();
         GameManager.CanvasGame.GetInterfacePanel().SetWoundedBee();
@@ -205,7 +204,8 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Shows a view for each found location (days one-based, as the room panel shows them) and hides
-    /// the views left over. A new location glows once.
+    /// the views left over. A new location glows once. The bee buttons of every view follow the free
+    /// bees.
     /// </summary>
     public void ChangeLocationState()
     {
@@ -221,6 +221,7 @@ public class GameController : MonoBehaviour
                 Locations[i].SetBee(location.BeeCount);
             }
         }
+        RoomScript.RoomBeeChange();
     }
 
     public static string getLocalization(string key)
@@ -531,7 +532,6 @@ public class GameController : MonoBehaviour
                 break;
             case GameManager.STAT_MINIGAME_ROCKET_START:
                 GameManager.BattleEvent = true;
-                GameManager.ScenarioSpaceBattle = GameManager.GameMode == GameModes.Scenario_1;
                 break;
             case GameManager.STAT_ROOM_AUTOUPGRADE:
                 GameManager.RoomAutoUpgrade += (int)bonus.BonusValue;

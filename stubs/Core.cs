@@ -184,6 +184,14 @@ namespace UnityEngine
             return default;
         }
 
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (var c in _components)
+                if (!c._destroyed && c is T t) list.Add(t);
+            return list.ToArray();
+        }
+
         public Component GetComponent(Type type)
         {
             foreach (var c in _components)

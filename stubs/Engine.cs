@@ -431,7 +431,8 @@ namespace UnityEngine
         }
 
         // A serialized value for the copy: references into the original hierarchy point to the copy,
-        // lists and arrays are new, events get their own listener list; anything else is shared.
+        // lists, arrays and serializable classes are new, events get their own listener list;
+        // anything else is shared.
         static object CopyValue(object value, Dictionary<Object, Object> map)
         {
             switch (value)
@@ -450,6 +451,10 @@ namespace UnityEngine
                     var copy = (IList)Activator.CreateInstance(value.GetType());
                     foreach (var item in list) copy.Add(CopyValue(item, map));
                     return copy;
+                case var o when !o.GetType().IsValueType && !(o is string) && IsSerializable(o.GetType()):
+                    var clone = Activator.CreateInstance(o.GetType(), true);
+                    foreach (var f in SerializedFields(o.GetType())) f.SetValue(clone, CopyValue(f.GetValue(o), map));
+                    return clone;
                 default:
                     return value;
             }

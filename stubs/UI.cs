@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI), events (UnityEngine.Events) and event system
-// (UnityEngine.EventSystems). No layout, drawing or pointer handling: the components keep their state,
-// buttons and toggles fire their events when the host or the game invokes or sets them.
+// (UnityEngine.EventSystems). No layout, drawing or raycasting: the components keep their state,
+// buttons and toggles fire their events when the host or the game invokes or sets them, and the host
+// sends pointer events to an object's handlers as the event system would.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -84,6 +85,8 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
+    using UnityEngine.Events;
+
     public abstract class UIBehaviour : MonoBehaviour { }
 
     // current is the most recently enabled EventSystem that is still enabled. The selection is plain
@@ -122,9 +125,18 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class PointerEventData
+    public class BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) { }
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left, Right }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public InputButton button { get; set; }
     }
 
     public interface IPointerEnterHandler
@@ -135,6 +147,41 @@ namespace UnityEngine.EventSystems
     public interface IPointerExitHandler
     {
         void OnPointerExit(PointerEventData eventData);
+    }
+
+    public interface IPointerClickHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerClick }
+
+    // Each pointer event that reaches the object invokes the callbacks of the entries of its type.
+    public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
+    {
+        [System.Serializable]
+        public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        [System.Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        [SerializeField] List<Entry> m_Delegates = new List<Entry>();
+
+        public List<Entry> triggers { get => m_Delegates; set => m_Delegates = value; }
+
+        public void OnPointerEnter(PointerEventData eventData) => Execute(EventTriggerType.PointerEnter, eventData);
+        public void OnPointerExit(PointerEventData eventData) => Execute(EventTriggerType.PointerExit, eventData);
+        public void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
+
+        void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (var entry in m_Delegates)
+                if (entry.eventID == id) entry.callback.Invoke(eventData);
+        }
     }
 }
 
@@ -207,13 +254,19 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable
+    // A left click on an active, interactable button invokes onClick.
+    public class Button : Selectable, IPointerClickHandler
     {
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && interactable) m_OnClick.Invoke();
+        }
     }
 
     // Setting isOn to a new value invokes onValueChanged; a toggle in a group that turns on (or joins the

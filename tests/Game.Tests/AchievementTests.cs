@@ -37,6 +37,8 @@ public class AchievementTests
         Play.Click("NewGameButton");
         Engine.Frame();
         Assert.Equal(15, Grid.childCount);
+        // Activate shows with a chosen achievement.
+        Assert.False(Play.Field<GameObject>(Panel, "ActivateButton").activeInHierarchy);
 
         Select(1);
         Assert.True(Play.Field<GameObject>(Panel, "ActiveAchievementPanel").activeSelf);
@@ -95,7 +97,8 @@ public class AchievementTests
 
         var announce = play.Canvas.GetCompleteAchievementPanel();
         Assert.True(announce.gameObject.activeSelf);
-        announce.SetToolTipText();
+        Play.Hover(announce.gameObject);
+        Assert.True(Play.Field<RectTransform>(play.Canvas.GetInterfacePanel(), "ToolTip").gameObject.activeSelf);
         Assert.StartsWith(GameController.getLocalization("LEVEL") + " 1/3", Play.Text(play.Canvas.GetInterfacePanel(), "ToolTipText"));
         Engine.Seconds(12f);
         Assert.False(announce.gameObject.activeSelf);

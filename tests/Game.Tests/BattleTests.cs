@@ -25,6 +25,9 @@ public class BattleTests
         var panel = play.Canvas.GetMinigameMisslesPanel();
         Assert.True(panel.gameObject.activeSelf);
         Assert.False(play.Canvas.GetGamePanel().activeSelf);
+        // The top bar hides with its counters.
+        var day = Play.Field<TMPro.TMP_Text>(play.Canvas.GetInterfacePanel(), "DayNumText").gameObject;
+        Assert.False(day.activeInHierarchy);
         Assert.Equal(13, GameManager.MisslesCount);
 
         // Every rocket that comes down from the top is met once, ahead on its path; the Doubles
@@ -69,6 +72,7 @@ public class BattleTests
 
         Assert.False(panel.gameObject.activeSelf);
         Assert.True(play.Canvas.GetGamePanel().activeSelf);
+        Assert.True(day.activeInHierarchy);
         // Each Double was replaced by its two children: 8 + 2 rockets in all.
         Assert.Equal(10, GameManager.EnemyAllMisslesCount);
         Assert.True(GameManager.EnemyDestroyedMisslesCount >= 6);
@@ -209,14 +213,16 @@ public class BattleTests
     [InlineData(1, 10, true, 12)]
     public void ScenarioBattleSevenQueuesTheEventOfItsOutcome(int destroyed, int all, bool event2Done, int next)
     {
-        var play = new Play().NewGame();
-        GameManager.GameMode = GameModes.Scenario_1;
+        var play = new Play().NewGame(newGameButton: "NewScenarioButton");
+        Play.Click("NewChapterCloseButton");
         if (event2Done)
         {
             GameManager.ScenarioEventsCompleted[2] = 1;
         }
-        GameManager.ScenarioSpaceBattle = true;
-        GameManager.CurrentScenarioEventNum = 7;
+        // Event 7's answer starts the battle.
+        play.Canvas.GetEventsPanel().SetScenarioEvent(7);
+        Play.Click("AnswerButton_0");
+        Assert.True(GameManager.ScenarioSpaceBattle);
         float biomaterial = GameManager.BiomaterialCount;
 
         string text = BattleResult(play, destroyed, all, 0);
@@ -230,6 +236,25 @@ public class BattleTests
         Assert.Equal(new List<int> { next }, GameManager.ScenarioEvents);
         Assert.Equal(next, GameManager.CurrentScenarioEventNum);
         Assert.Equal(next == 11 ? biomaterial - 50 : biomaterial, GameManager.BiomaterialCount);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
+    public void ARandomBattleInAScenarioGameHasTheCommonResult()
+    {
+        var play = new Play().NewGame(newGameButton: "NewScenarioButton");
+        Play.Click("NewChapterCloseButton");
+        GameManager.CurrentScenarioEventNum = 7;
+        var events = play.Canvas.GetEventsPanel();
+        events.SetEvent(15);
+        Play.Click("AnswerButton_0");
+        Play.Click(events, "CloseButton");
+        Assert.True(play.Canvas.GetMinigameMisslesPanel().gameObject.activeSelf);
+
+        // No shot is fired: a loss, and no scenario event follows.
+        Engine.Seconds(15);
+        Assert.StartsWith(Loc("ROCKET_BATTLE_LOSE"), Play.Text(play.Canvas.GetResultsPanel(), "EventDescription"));
+        Assert.Empty(GameManager.ScenarioEvents);
         Assert.Equal(0, Debug.ErrorCount);
     }
 

@@ -28,25 +28,27 @@ public class HiveTests
         Play.Click(Room(RoomTypes.ROOM_TYPE_WORKSHOP), "BtnBeeRemoveAll");
 
         // A right click on a room puts every free bee in, the next takes them out.
-        Input.PressMouseButton(1);
-        Engine.Frame();
-        RoomPanel.ReturnAllBee((int)RoomTypes.ROOM_TYPE_SECURITY);
+        Play.RightClick(Room(RoomTypes.ROOM_TYPE_SECURITY).Normal);
         Assert.Equal(8, Room(RoomTypes.ROOM_TYPE_SECURITY).BeeCount);
-        RoomPanel.ReturnAllBee((int)RoomTypes.ROOM_TYPE_SECURITY);
+        Play.RightClick(Room(RoomTypes.ROOM_TYPE_SECURITY).Normal);
         Assert.Equal(8, GameController.getBeeCount());
+        // The queen's room has no bee buttons, an idle laboratory hides them.
+        Assert.Null(Play.Field<UnityEngine.UI.Button>(Room(RoomTypes.ROOM_TYPE_QUEEN), "BtnBeeAdd"));
+        Assert.False(Play.Field<UnityEngine.UI.Button>(Room(RoomTypes.ROOM_TYPE_LABORATORY), "BtnBeeAdd").gameObject.activeInHierarchy);
 
+        // A left click only opens a location; right clicks take its bees out and send every free bee.
         GameController.SetStat((int)Stats.Locations, new Bonus(1, 0));
         GameController.instance.ChangeLocationState();
         Play.OpenLocation(0);
+        Assert.Equal(0, GameManager.ScoutingLocations[0].BeeCount);
         Play.Click(RoomPanel, "BtnBeeAdd");
-        Assert.Equal(1, GameManager.ScoutingLocations[0].BeeCount);
-        RoomPanel.ReturnAllBeeFromLocation(0);
+        var location = GameController.instance.GetLocations()[0];
+        Play.RightClick(location.Normal);
         Assert.Equal(0, GameManager.ScoutingLocations[0].BeeCount);
         Assert.Equal(8, GameController.getBeeCount());
-        Input.ReleaseMouseButton(1);
-        Engine.Frame();
-        RoomPanel.ReturnAllBeeFromLocation(0);
-        Assert.Equal(0, GameManager.ScoutingLocations[0].BeeCount);
+        Play.RightClick(location.Normal);
+        Assert.Equal(8, GameManager.ScoutingLocations[0].BeeCount);
+        Assert.False(Play.Field<UnityEngine.UI.Button>(location, "BtnBeeAdd").interactable);
         Assert.Equal(0, Debug.ErrorCount);
     }
 
@@ -122,6 +124,8 @@ public class HiveTests
             play.EndDay();
             Assert.True(play.Canvas.GetResultsPanel().gameObject.activeSelf);
             Assert.False(play.Canvas.GetEventsPanel().gameObject.activeSelf);
+            // The night's refresh sets the bee buttons of the location it found: no bee is free.
+            Assert.False(Play.Field<UnityEngine.UI.Button>(GameController.instance.GetLocations()[0], "BtnBeeAdd").interactable);
             Play.Click(play.Canvas.GetResultsPanel(), "CloseButton");
         }
         // Day 3 brings a random story event, shown once the report is closed.
@@ -135,12 +139,21 @@ public class HiveTests
     {
         var play = new Play().NewGame();
         var top = play.Canvas.GetInterfacePanel();
+        var tooltip = Play.Field<RectTransform>(top, "ToolTip").gameObject;
         Assert.Equal("12", Play.Text(top, "NeedHoneyCount"));
-        top.SetEnergogelToolTipText();
+        Play.Hover(Counter(top, "EnergogelCount"));
         // 5 crystals make 10 energogel against an upkeep of 12.
         Assert.Contains(">-2<", Play.Text(top, "ToolTipText"));
-        top.SetCrystalsToolTipText();
+        Assert.True(tooltip.activeSelf);
+        Play.Leave(Counter(top, "EnergogelCount"));
+        Assert.False(tooltip.activeSelf);
+        Play.Hover(Counter(top, "CrystalsCount"));
         Assert.Contains("-5<", Play.Text(top, "ToolTipText"));
+        foreach (var (counter, key) in new[] { ("BiomaterialCount", "ARCHETYPES"), ("PartsCount", "PARTS"), ("BeeCount", "BEES") })
+        {
+            Play.Hover(Counter(top, counter));
+            Assert.Contains(GameController.getLocalization(key), Play.Text(top, "ToolTipText"));
+        }
 
         GameController.SetStat(GameManager.STAT_MY_WOUNDED_BEE, new Bonus(2, 0));
         GameController.SetStat((int)Stats.MaxBee, new Bonus(1, 3));
@@ -150,15 +163,23 @@ public class HiveTests
         Assert.Equal("7/7", Play.Text(top, "BeeCount"));
         var bonus = Play.Field<Transform>(top, "BonusesPanel").GetChild(0).GetComponent<BonusPrefabScript>();
         Assert.Contains("WoundedBees", Play.Text(bonus, "IconText1"));
-        bonus.SetToolTipText();
+        Play.Leave(Counter(top, "BeeCount"));
+        Play.Hover(bonus.gameObject);
         Assert.Contains("+1", Play.Text(top, "ToolTipText"));
         Assert.Contains("3", Play.Text(top, "ToolTipText"));
+        Assert.True(tooltip.activeSelf);
+        Play.Leave(bonus.gameObject);
+        Assert.False(tooltip.activeSelf);
 
         GameController.SetStat((int)Stats.Locations, new Bonus(2, 0));
-        top.SetToolTipLocation(0);
+        GameController.instance.ChangeLocationState();
+        Play.Hover(GameController.instance.GetLocations()[0].Normal);
         Assert.Equal(GameController.getLocalization("LOCATION_NAME_2"), Play.Text(top, "ToolTipText"));
+        Assert.True(tooltip.activeSelf);
         Assert.Equal(0, Debug.ErrorCount);
     }
+
+    private static GameObject Counter(InterfacePanel top, string name) => Play.Field<Component>(top, name).gameObject;
 
     [Fact]
     public void BeesLentByABonusArePulledBackFromRoomsWhenItEnds()

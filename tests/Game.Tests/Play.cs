@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -46,9 +47,37 @@ public class Play
     /// </summary>
     public static void Click(Button button)
     {
-        Assert.True(button.gameObject.activeInHierarchy, button.name + " is not on the screen:\n" + Engine.Dump());
         Assert.True(button.interactable, button.name + " is not interactable");
-        button.onClick.Invoke();
+        Pointer<IPointerClickHandler>(button.gameObject, (h, e) => h.OnPointerClick(e));
+    }
+
+    /// <summary>
+    /// A right click: the right mouse button held for a frame, then a click on the object.
+    /// </summary>
+    public static void RightClick(GameObject go)
+    {
+        Input.PressMouseButton(1);
+        Engine.Frame();
+        Pointer<IPointerClickHandler>(go, (h, e) => h.OnPointerClick(e), PointerEventData.InputButton.Right);
+        Input.ReleaseMouseButton(1);
+        Engine.Frame();
+    }
+
+    public static void Hover(GameObject go) => Pointer<IPointerEnterHandler>(go, (h, e) => h.OnPointerEnter(e));
+
+    public static void Leave(GameObject go) => Pointer<IPointerExitHandler>(go, (h, e) => h.OnPointerExit(e));
+
+    /// <summary>
+    /// The event system's part: the pointer event reaches each handler of its kind on an object that
+    /// is on the screen.
+    /// </summary>
+    private static void Pointer<T>(GameObject go, Action<T, PointerEventData> send, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
+    {
+        Assert.True(go.activeInHierarchy, go.name + " is not on the screen:\n" + Engine.Dump());
+        foreach (T handler in go.GetComponents<T>())
+        {
+            send(handler, new PointerEventData(EventSystem.current) { button = button });
+        }
     }
 
     /// <summary>

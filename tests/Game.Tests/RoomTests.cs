@@ -36,6 +36,11 @@ public class RoomTests
         Play.OpenRoom(RoomTypes.ROOM_TYPE_SECURITY);
         Assert.Contains(" 10<", Play.Text(RoomPanel, "SecurityText"));
         Assert.True(play.Canvas.GetBeeGirlPanel().gameObject.activeSelf);
+        // Hovering the character shows her line.
+        var top = play.Canvas.GetInterfacePanel();
+        Play.Hover(Play.Field<UnityEngine.Video.VideoPlayer>(play.Canvas.GetBeeGirlPanel(), "GirlVideo").gameObject);
+        Assert.StartsWith("ROOM_BEE_TEXT_5_", Play.Field<string>(top, "_girlText"));
+        Assert.Equal(GameController.getLocalization(Play.Field<string>(top, "_girlText")), Play.Text(top, "ToolTipText"));
         Assert.Equal(0, Debug.ErrorCount);
     }
 
@@ -112,6 +117,8 @@ public class RoomTests
         // Stage 1 is open; stage 2 needs research 1 or a level 2 laboratory, stage 3 a level 3 one.
         Assert.Equal(new[] { true, false, false }, Toggles("ResearchStages").Select(x => x.interactable));
         Assert.True(Toggles("ResearchStages")[0].isOn);
+        Play.Hover(Toggles("ResearchTypes")[1].gameObject);
+        Assert.Equal(GameController.getLocalization("RESEARCH_TYPE_1"), Play.Text(play.Canvas.GetInterfacePanel(), "ToolTipText"));
         Toggles("ResearchTypes")[0].isOn = true;
         Assert.Equal(0, GameManager.ResearchType);
         Play.Click(RoomPanel, "BtnResearchRoom");

@@ -192,7 +192,7 @@ public class StartTests
         Assert.False(play.Canvas.GetMarketPanel().activeSelf);
         Night(play);
         Assert.False(top.MarketIcon.interactable);
-        top.SetMarketToolTipText();
+        Play.Hover(top.MarketIcon.gameObject);
         Assert.EndsWith(" 4", Play.Text(top, "ToolTipText"));
 
         Play.Click("MenuButton");
@@ -267,12 +267,12 @@ public class StartTests
     public void NavigationMovesOneCellPerPressAlongTheGrid()
     {
         var play = new Play();
-        Engine.Find("ActivateButton").AddComponent<Image>();
+        Engine.Find("ApplyBtn").AddComponent<Image>();
         Play.Click("NewGameButton");
         Engine.Frame();
-        Assert.Equal(0.5f, Engine.Find("ActivateButton").GetComponent<Image>().alphaHitTestMinimumThreshold);
+        Assert.Equal(0.5f, Engine.Find("ApplyBtn").GetComponent<Image>().alphaHitTestMinimumThreshold);
         var grid = Grid(play);
-        Hover(grid.GetChild(0).gameObject);
+        Play.Hover(grid.GetChild(0).gameObject);
 
         Move(GameCanvas.Horizontal, 1f, 3);
         Assert.Same(grid.GetChild(1).gameObject, Selected());
@@ -298,15 +298,15 @@ public class StartTests
         Move(GameCanvas.Vertical, -1f);
         Assert.Same(apply, Selected());
 
-        activate.SetActive(false);
-        Hover(grid.GetChild(9).gameObject);
+        // Activate hides until an achievement is chosen.
+        Play.Hover(grid.GetChild(9).gameObject);
         Move(GameCanvas.Horizontal, 1f);
         Assert.Same(apply, Selected());
 
-        activate.SetActive(true);
         grid.GetChild(4).GetComponent<Toggle>().isOn = true;
+        Assert.True(activate.activeInHierarchy);
         Assert.False(activate.GetComponent<Button>().interactable);
-        Hover(grid.GetChild(14).gameObject);
+        Play.Hover(grid.GetChild(14).gameObject);
         Move(GameCanvas.Vertical, -1f);
         Assert.Same(apply, Selected());
     }
@@ -387,8 +387,6 @@ public class StartTests
     private static Image Flag(Play play) => play.Canvas.GetSettingsPanel().GetComponent<SettingsPanel>().GetFlagButton();
 
     private static Transform Grid(Play play) => Play.Field<Transform>(play.Canvas.GetIngameAchievementsPanel().GetComponent<IngameAchievementsPanel>(), "GridPanel");
-
-    private static void Hover(GameObject go) => go.GetComponent<UINavi>().OnPointerEnter(new PointerEventData(EventSystem.current));
 
     private static GameObject Selected() => EventSystem.current.currentSelectedGameObject;
 

@@ -66,13 +66,10 @@ public class TutorialTests
         Play.Click(RoomPanel, "BtnResearchRoom");
         Play.Click("RoomCloseButton");
         Assert.Equal(Tutorial.ADD_BEE_RMB, Phase);
-        Input.PressMouseButton(1);
-        Engine.Frame();
         // Only the laboratory takes the right click now.
-        RoomPanel.ReturnAllBee((int)RoomTypes.ROOM_TYPE_CONTROL);
+        Play.RightClick(Room(RoomTypes.ROOM_TYPE_CONTROL).Normal);
         Assert.Equal(1, Room(RoomTypes.ROOM_TYPE_CONTROL).BeeCount);
-        RoomPanel.ReturnAllBee((int)RoomTypes.ROOM_TYPE_LABORATORY);
-        Input.ReleaseMouseButton(1);
+        Play.RightClick(Room(RoomTypes.ROOM_TYPE_LABORATORY).Normal);
         Assert.Equal(0, GameController.getBeeCount());
 
         play.EndDay();
@@ -121,6 +118,10 @@ public class TutorialTests
     public void NoGoesStraightToTheStartPrompt()
     {
         var play = new Play().NewGame(tutorial: true);
+        // Hovering an answer marks it.
+        Play.Hover(Engine.Find("Button2"));
+        Assert.True(Engine.Find("ButtonObject2_0").activeSelf);
+        Assert.False(Engine.Find("ButtonObject1_0").activeSelf);
         Play.Click("Button2");
         Assert.Equal(Tutorial.TUTORIAL_CLOSE, Phase);
         Assert.Equal("TUTORIAL_100", AssistantKey(play, "InformText"));
