@@ -17,8 +17,10 @@ public class Play
     public readonly HiveScene Scene;
     public readonly string DataPath;
 
-    // The language the game falls back on is the tests' own, not the machine's.
-    static Play()
+    // The language the game falls back on is the tests' own, not the machine's, from the moment the
+    // tests load (a test that saves and restores the language reads it before any Play exists).
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void EnglishSystemLanguage()
     {
         Application.systemLanguage = SystemLanguage.English;
     }
