@@ -127,8 +127,7 @@ public class HiveScene
         var completeAchievementPanel = UI<CompleteAchievementPanel>("CompleteAchievementPanel", canvas, false);
         Set(completeAchievementPanel, "SpriteBorders", Sprites("Border_", 3));
         Fill(completeAchievementPanel);
-        OnPointer(completeAchievementPanel.gameObject, EventTriggerType.PointerEnter, completeAchievementPanel, "SetToolTipText");
-        ToolTip(completeAchievementPanel.gameObject, interfacePanel);
+        ToolTip(completeAchievementPanel.gameObject, completeAchievementPanel, "SetToolTipText", interfacePanel);
 
         var mainMenu = BuildMainMenu(canvas, achievementsPanel.gameObject, settingsPanel.gameObject, creditsPanel.gameObject);
         BuildTutorial(canvas, tutorial);
@@ -333,8 +332,7 @@ public class HiveScene
         var bonusScript = bonus.AddComponent<BonusPrefabScript>();
         Fill(bonusScript);
         // A prefab reaches the tooltip through its own script.
-        OnPointer(bonus, EventTriggerType.PointerEnter, bonusScript, "SetToolTipText");
-        ToolTip(bonus, bonusScript);
+        ToolTip(bonus, bonusScript, "SetToolTipText", bonusScript);
         Set(panel, "BonusPrefab", bonus);
         var goal = Prefab("GoalPrefab");
         var goalScript = goal.AddComponent<GoalPrefabScript>();
@@ -350,9 +348,7 @@ public class HiveScene
         foreach (var (counter, handler) in new[] { ("EnergogelCount", "SetEnergogelToolTipText"), ("CrystalsCount", "SetCrystalsToolTipText"),
             ("BiomaterialCount", "SetBiomaterialToolTipText"), ("PartsCount", "SetPartsToolTipText"), ("BeeCount", "SetBeesToolTipText"), ("MarketIcon", "SetMarketToolTipText") })
         {
-            var go = Get<Component>(panel, counter).gameObject;
-            OnPointer(go, EventTriggerType.PointerEnter, panel, handler);
-            ToolTip(go, panel);
+            ToolTip(Get<Component>(panel, counter).gameObject, panel, handler, panel);
         }
         // ArtifactsGO is the lower bar's Artifacts button.
         Fill(panel, "ArtifactsGO");
@@ -692,12 +688,13 @@ public class HiveScene
         Wire(entry.callback, target, method, arguments);
     }
 
-    // The tooltip that the object's hover wrote shows (EnableToolTip on target) until the pointer
-    // leaves (DisableToolTip).
-    private static void ToolTip(GameObject go, UnityEngine.Object target)
+    // Hovering the object writes the tooltip (method on writer) and shows it (EnableToolTip on shower)
+    // until the pointer leaves (DisableToolTip).
+    private static void ToolTip(GameObject go, UnityEngine.Object writer, string method, UnityEngine.Object shower)
     {
-        OnPointer(go, EventTriggerType.PointerEnter, target, "EnableToolTip");
-        OnPointer(go, EventTriggerType.PointerExit, target, "DisableToolTip");
+        OnPointer(go, EventTriggerType.PointerEnter, writer, method);
+        OnPointer(go, EventTriggerType.PointerEnter, shower, "EnableToolTip");
+        OnPointer(go, EventTriggerType.PointerExit, shower, "DisableToolTip");
     }
 
     // A call wired in the Inspector.
