@@ -543,6 +543,8 @@ public class HiveScene
         Set(tutorial, "Darkness", darkness);
         Set(tutorial, "Arrows", Children(panel.transform, "Arrow_", 4).ConvertAll(x => x.transform));
         var buttonPanel = UI<Image>("TutorialButtonPanel", panel.transform).gameObject;
+        // Under the text near the bottom of the screen; the tutorial moves its button within it.
+        buttonPanel.transform.localPosition = new Vector3(0f, -400f, 0f);
         Set(tutorial, "TutorialButtonPanel", buttonPanel);
         var next = Label(UI<Button>("TutorialButton", buttonPanel.transform), "NEXT");
         Wire(next.onClick, tutorial, "TutorialButtonClick");

@@ -103,8 +103,7 @@ public class BeeGirlPanel : MonoBehaviour {
                         GameManager.ScenarioEventsCompleted.ContainsKey(426) ||
                         GameManager.ScenarioEventsCompleted.ContainsKey(427)) {
                         // After these scenario events the queen room shows the StubBG2 stub
-                        // instead of a character, but only SetGirl loads that sprite; here the
-                        // video is just hidden.
+                        // instead of a character.
                         character = -2;
                     } else {
                         character = 0;
@@ -200,6 +199,9 @@ public class BeeGirlPanel : MonoBehaviour {
                 }
             } else {
                 GirlVideo.gameObject.SetActive(false);
+                LocationPanel.SetActive(false);
+                StubPanel.gameObject.SetActive(true);
+                StubPanel.sprite = GameController.instance.GetSprite("StubBG" + Mathf.Abs(character));
             }
         }
     }

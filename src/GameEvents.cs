@@ -44,8 +44,8 @@ public class GameEvents {
         foreach (string KeyValue in EventConditions.Split(MainArray, System.StringSplitOptions.RemoveEmptyEntries)) {
             Condition = KeyValue.Split(ArrayIn, System.StringSplitOptions.RemoveEmptyEntries);
             if (Condition.Length > 1) {
-                // float.Parse follows the current culture, so decimal separators depend on it.
-                this.EventConditions.Add(int.Parse(Condition[0]), float.Parse(Condition[1]));
+                // The tables write decimals with a point, whatever the machine's culture.
+                this.EventConditions.Add(int.Parse(Condition[0]), float.Parse(Condition[1], System.Globalization.CultureInfo.InvariantCulture));
             } else {
                 this.EventConditions.Add(int.Parse(Condition[0]), 0);
             }
@@ -54,7 +54,7 @@ public class GameEvents {
             Condition = KeyValue.Split(ArrayIn, System.StringSplitOptions.RemoveEmptyEntries);
             if (Condition.Length > 1) {
                 int dayscount = Condition.Length > 2 ? int.Parse(Condition[2]) : 0;
-                this.EventStats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1]), dayscount));
+                this.EventStats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1], System.Globalization.CultureInfo.InvariantCulture), dayscount));
             } else {
                 // A key with no value is stored with a null Bonus, so readers must check for null.
                 this.EventStats.Add(int.Parse(Condition[0]), null);
@@ -95,7 +95,7 @@ public class GameEventsAnswers {
             Condition = KeyValue.Split(ArrayIn, System.StringSplitOptions.RemoveEmptyEntries);
             if (Condition.Length > 1) {
                 int dayscount = Condition.Length > 2 ? int.Parse(Condition[2]) : 0;
-                this.AnswerStats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1]), dayscount));
+                this.AnswerStats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1], System.Globalization.CultureInfo.InvariantCulture), dayscount));
             } else {
                 this.AnswerStats.Add(int.Parse(Condition[0]), null);
             }
@@ -105,7 +105,7 @@ public class GameEventsAnswers {
             Condition = KeyValue.Split(ArrayIn, System.StringSplitOptions.RemoveEmptyEntries);
             if (Condition.Length > 1) {
                 int dayscount = Condition.Length > 2 ? int.Parse(Condition[2]) : 0;
-                this.ResultStats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1]), dayscount));
+                this.ResultStats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1], System.Globalization.CultureInfo.InvariantCulture), dayscount));
             } else {
                 this.ResultStats.Add(int.Parse(Condition[0]), null);
             }
@@ -115,7 +115,7 @@ public class GameEventsAnswers {
             Condition = KeyValue.Split(ArrayIn, System.StringSplitOptions.RemoveEmptyEntries);
             // Here every condition needs a value. A bare key throws IndexOutOfRangeException
             // instead of defaulting to 0 as GameEvents does.
-            this.Conditions.Add(int.Parse(Condition[0]), float.Parse(Condition[1]));
+            this.Conditions.Add(int.Parse(Condition[0]), float.Parse(Condition[1], System.Globalization.CultureInfo.InvariantCulture));
         }
 
     }

@@ -27,7 +27,7 @@ public class GameResearches {
         foreach (string KeyValue in Conditions.Split(MainArray, System.StringSplitOptions.RemoveEmptyEntries)) {
             Condition = KeyValue.Split(ArrayIn, System.StringSplitOptions.RemoveEmptyEntries);
             if (Condition.Length > 1) {
-                this.Conditions.Add(int.Parse(Condition[0]), float.Parse(Condition[1]));
+                this.Conditions.Add(int.Parse(Condition[0]), float.Parse(Condition[1], System.Globalization.CultureInfo.InvariantCulture));
             } else {
                 this.Conditions.Add(int.Parse(Condition[0]), 0);
             }
@@ -36,7 +36,7 @@ public class GameResearches {
             Condition = KeyValue.Split(ArrayIn, System.StringSplitOptions.RemoveEmptyEntries);
             if (Condition.Length > 1) {
                 int dayscount = Condition.Length > 2 ? int.Parse(Condition[2]) : 0;
-                this.Stats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1]), dayscount));
+                this.Stats.Add(int.Parse(Condition[0]), new Bonus(float.Parse(Condition[1], System.Globalization.CultureInfo.InvariantCulture), dayscount));
             } else {
                 // A stat key with no value is stored as null, as in GameEvents.
                 this.Stats.Add(int.Parse(Condition[0]), null);

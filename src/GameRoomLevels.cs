@@ -28,7 +28,7 @@ public class GameRoomLevels
                 }
 
                 // Example: "2;1.5;7" gives Stats[2] = Bonus(1.5, 7); "2;1.5" gives event 0.
-                this.Stats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1])), LevelEvent));
+                this.Stats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture)), LevelEvent));
             }
             else
                 this.Stats.Add(int.Parse(NewParts[0]), null);

@@ -35,7 +35,7 @@ public class GameScenarioEvents
                 this.EventConditions.Add(int.Parse(NewParts[0]), new ());
 
             if (NewParts.Length > 1)
-                this.EventConditions[int.Parse(NewParts[0])].Add(float.Parse(NewParts[1]));
+                this.EventConditions[int.Parse(NewParts[0])].Add(float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture));
             else
                 this.EventConditions[int.Parse(NewParts[0])].Add(0);
         }
@@ -57,7 +57,7 @@ public class GameScenarioEvents
                 }
 
                 // Example: "3;2;5$3;-1" gives EventStats[3] = [Bonus(2,5), Bonus(-1,0)].
-                this.EventStats[int.Parse(NewParts[0])].Add(new (float.Parse(NewParts[1]), Dialog));
+                this.EventStats[int.Parse(NewParts[0])].Add(new (float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), Dialog));
             }
         }
     }
@@ -103,7 +103,7 @@ public class GameScenarioEventsAnswers
                     Dialog = int.Parse(NewParts[2]);
                 }
 
-                this.AnswerStats[int.Parse(NewParts[0])].Add(new(float.Parse(NewParts[1]), Dialog));
+                this.AnswerStats[int.Parse(NewParts[0])].Add(new(float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), Dialog));
             }
         }
 
@@ -120,7 +120,7 @@ public class GameScenarioEventsAnswers
                 }
 
                 // ResultStats keeps one Bonus per key; a key-only record maps to null.
-                this.ResultStats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1])), Dialog));
+                this.ResultStats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture)), Dialog));
             }
             else
                 this.ResultStats.Add(int.Parse(NewParts[0]), null);
@@ -134,7 +134,7 @@ public class GameScenarioEventsAnswers
                 this.AnswerConditions.Add(int.Parse(NewParts[0]), new ());
 
             if (NewParts.Length > 1)
-                this.AnswerConditions[int.Parse(NewParts[0])].Add(float.Parse(NewParts[1]));
+                this.AnswerConditions[int.Parse(NewParts[0])].Add(float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture));
             else
                 this.AnswerConditions[int.Parse(NewParts[0])].Add(0);
         }
@@ -145,7 +145,7 @@ public class GameScenarioEventsAnswers
             NewParts = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
             // Block conditions need both key and value; a key-only record throws
             // IndexOutOfRangeException.
-            this.BlockConditions.Add(int.Parse(NewParts[0]), float.Parse(NewParts[1]));
+            this.BlockConditions.Add(int.Parse(NewParts[0]), float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture));
         }
 
         Parts = NextEventNums.Split(new[] { '$' }, System.StringSplitOptions.RemoveEmptyEntries);

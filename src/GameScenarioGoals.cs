@@ -23,7 +23,7 @@ public class GameScenarioGoals
             NewParts = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (NewParts.Length > 1)
             {
-                this.GoalConditions.Add(int.Parse(NewParts[0]), float.Parse(NewParts[1]));
+                this.GoalConditions.Add(int.Parse(NewParts[0]), float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture));
             }
             else
                 this.GoalConditions.Add(int.Parse(NewParts[0]), 0);

@@ -22,7 +22,7 @@ public class IngameAchievements
         {
             NewParts = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (NewParts.Length > 1)
-                this.Conditions.Add(int.Parse(NewParts[0]), float.Parse(NewParts[1]));
+                this.Conditions.Add(int.Parse(NewParts[0]), float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture));
             else
                 this.Conditions.Add(int.Parse(NewParts[0]), 0);
         }
@@ -39,7 +39,7 @@ public class IngameAchievements
                     LevelEvent = int.Parse(NewParts[2]);
                 }
                 // A third field sets the Bonus event number, otherwise it is 0.
-                this.Stats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1])), LevelEvent));
+                this.Stats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture)), LevelEvent));
             }
             else
                 this.Stats.Add(int.Parse(NewParts[0]), null);

@@ -3,13 +3,24 @@ using UnityEngine.UI;
 
 public class InvertedMaskImage : Image {
 
+    private Material _baseMaterial;
+    private Material _material;
+
     public override Material materialForRendering {
         get {
-            Material material = new Material(base.materialForRendering);
-            // NotEqual inverts the mask, so this image draws only where the mask stencil isn't
-            // set.
-            material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
-            return material;
+            // One copy is kept and made anew only when the base material changes, so a read
+            // doesn't leave another material behind.
+            if (_material == null || _baseMaterial != base.materialForRendering) {
+                if (_material != null) {
+                    Destroy(_material);
+                }
+                _baseMaterial = base.materialForRendering;
+                _material = new Material(_baseMaterial);
+                // NotEqual inverts the mask, so this image draws only where the mask stencil isn't
+                // set.
+                _material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+            }
+            return _material;
         }
     }
 

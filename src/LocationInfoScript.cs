@@ -25,7 +25,7 @@ public class LocationInfoScript
         {
             Parts2 = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (Parts2.Length > 1)
-                this.Conditions.Add(int.Parse(Parts2[0]), float.Parse(Parts2[1]));
+                this.Conditions.Add(int.Parse(Parts2[0]), float.Parse(Parts2[1], System.Globalization.CultureInfo.InvariantCulture));
             else
                 this.Conditions.Add(int.Parse(Parts2[0]), 0);
         }

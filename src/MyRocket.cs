@@ -61,6 +61,7 @@ public class MyRocket : MonoBehaviour
                     if (_myTransform.eulerAngles.z >= 0 && _myTransform.eulerAngles.z <= 70 && _myTransform.position.x <= _point.x
                     || _myTransform.eulerAngles.z >= 290 && _myTransform.eulerAngles.z <= 360 && _myTransform.position.x >= _point.x)
                     {
+                        _collider.enabled = false;
                         _myRigidbody.velocity = Vector2.zero;
                         Rocket.SetActive(false);
                         var ypos = _myTransform.position.y;

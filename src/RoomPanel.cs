@@ -533,15 +533,14 @@ public class RoomPanel : MonoBehaviour
         CyclesText.text = (GameManager.ScoutingLocations[_locationNum].DaysCount + 1).ToString();
 
         // Выводим ресурсы точки
-        string resources = null;
+        string resources = "";
         var treasuresKeys = new List<int>();
         foreach (var treasure in GameManager.ScoutingLocations[_locationNum].Treasures)
         {
             treasuresKeys.Add(treasure.Key);
             resources += GameController.GetStatText(treasure.Key, treasure.Value, 0, null,true, false, false);
         }
-        // Every resource line is concatenated and then trimmed. With no treasures the string stays
-        // null, and Trim would throw on it.
+        // Every resource line is concatenated and then trimmed; with no treasures the text is empty.
         resources = resources.Trim();
 
         RoomFullDescription.SetLocalizationKey("LOCATION_DESCRIPTION_" + GameManager.ScoutingLocations[_locationNum].LocationNum);

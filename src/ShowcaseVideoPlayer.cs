@@ -93,7 +93,7 @@ public class ShowcaseVideoPlayer : MonoBehaviour
             // stall the input check that stops it.
             waitTime -= Time.deltaTime;
 
-            if(waitTime < 0)
+            if(waitTime <= 0)
             {
                 PlayVideo();
             }

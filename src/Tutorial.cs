@@ -488,9 +488,10 @@ public class Tutorial : MonoBehaviour {
         }
         // This runs after every switch branch, including after a nested TutorialButtonClick has
         // already positioned the button, so the outer call sets it again from the same text
-        // height. Example: preferredHeight 80 gives y = -22 + (80 - 26.77) / 2 = 4.615. Steps that
-        // hide the text panel do not change TutorialText, so they keep the previous step's height.
-        TutorialButton.transform.position = new Vector3(TutorialButton.transform.position.x, TUTORIAL_NEXT_BUTTON_POS_Y+(TutorialText.preferredHeight-26.77f)/2);
+        // height. Example: preferredHeight 80 gives a local y = -22 + (80 - 26.77) / 2 = 4.615.
+        // Steps that hide the text panel do not change TutorialText, so they keep the previous
+        // step's height.
+        TutorialButton.transform.localPosition = new Vector3(TutorialButton.transform.localPosition.x, TUTORIAL_NEXT_BUTTON_POS_Y+(TutorialText.preferredHeight-26.77f)/2, TutorialButton.transform.localPosition.z);
     }
     
 }

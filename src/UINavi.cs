@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
@@ -105,11 +106,14 @@ public class UINavi : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler {
         }
         if (ShiftX < 0f && Left != null) {
             Selectable TargetObject = Left;
-            // Follows links until an active, interactable target is found. A null target, a link
-            // cycle, or a hop without a UINavi component either throws or never ends.
-            while (TargetObject == null || !TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
-            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable))) {
-                if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
+            var Visited = new HashSet<Selectable>();
+            // Follows links until an active, interactable target is found. An unset link, a hop
+            // without a UINavi component or a link back to a target already passed ends with none.
+            while (TargetObject != null && (!TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
+            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable)))) {
+                if (TargetObject.GetComponent<UINavi>() == null || !Visited.Add(TargetObject)) {
+                    TargetObject = null;
+                } else if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
                     TargetObject = TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable;
                 } else {
                     TargetObject = TargetObject.GetComponent<UINavi>().Left;
@@ -121,9 +125,12 @@ public class UINavi : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler {
         }
         else if (ShiftX > 0f && Right != null) {
             Selectable TargetObject = Right;
-            while (TargetObject == null || !TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
-            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable))) {
-                if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
+            var Visited = new HashSet<Selectable>();
+            while (TargetObject != null && (!TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
+            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable)))) {
+                if (TargetObject.GetComponent<UINavi>() == null || !Visited.Add(TargetObject)) {
+                    TargetObject = null;
+                } else if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
                     TargetObject = TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable;
                 } else {
                     TargetObject = TargetObject.GetComponent<UINavi>().Right;
@@ -133,9 +140,12 @@ public class UINavi : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler {
         }
         else if (ShiftY < 0f && Down != null) {
             Selectable TargetObject = Down;
-            while (TargetObject == null || !TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
-            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable))) {
-                if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
+            var Visited = new HashSet<Selectable>();
+            while (TargetObject != null && (!TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
+            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable)))) {
+                if (TargetObject.GetComponent<UINavi>() == null || !Visited.Add(TargetObject)) {
+                    TargetObject = null;
+                } else if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
                     TargetObject = TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable;
                 } else {
                     TargetObject = TargetObject.GetComponent<UINavi>().Down;
@@ -145,9 +155,12 @@ public class UINavi : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler {
         }
         else if (ShiftY > 0f && Up != null) {
             Selectable TargetObject = Up;
-            while (TargetObject == null || !TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
-            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable))) {
-                if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
+            var Visited = new HashSet<Selectable>();
+            while (TargetObject != null && (!TargetObject.gameObject.activeInHierarchy || ((TargetObject.GetComponent<Button>() && !TargetObject.GetComponent<Button>().interactable) || 
+            (TargetObject.GetComponent<Slider>() && !TargetObject.GetComponent<Slider>().interactable) || (TargetObject.GetComponent<Toggle>() && !TargetObject.GetComponent<Toggle>().interactable)))) {
+                if (TargetObject.GetComponent<UINavi>() == null || !Visited.Add(TargetObject)) {
+                    TargetObject = null;
+                } else if (TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable != null) {
                     TargetObject = TargetObject.GetComponent<UINavi>().SelectedWhenNotInteractable;
                 } else {
                     TargetObject = TargetObject.GetComponent<UINavi>().Up;

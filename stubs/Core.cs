@@ -33,6 +33,12 @@ namespace UnityEngine
 
         public override string ToString() => name + " (" + GetType().Name + ")";
 
+        // Destroys an asset (a material): it then equals null.
+        public static void Destroy(Object obj)
+        {
+            if (!IsNull(obj)) obj._destroyed = true;
+        }
+
         // A copy of a plain asset (Sprite, TextAsset, ...) for Instantiate.
         internal Object ShallowCopy()
         {

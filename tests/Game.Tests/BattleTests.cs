@@ -92,6 +92,36 @@ public class BattleTests
     }
 
     [Fact]
+    public void ADoubleSplitsTowardTheNearerEdgeOfTheScreen()
+    {
+        var play = new Play().NewGame();
+        GameManager.BattleEvent = true;
+        play.EndDay();
+        var panel = play.Canvas.GetMinigameMisslesPanel();
+        var rockets = Play.Field<Transform>(panel, "EnemyRocketParent");
+        // Two Doubles fall straight down, one on each half of the screen.
+        panel.AddMissle(EnemyRocketType.Double, new Vector2(-4f, 3f), 180f);
+        panel.AddMissle(EnemyRocketType.Double, new Vector2(4f, 3f), 180f);
+        var doubles = Enumerable.Range(0, rockets.childCount).Select(i => rockets.GetChild(i).GetComponent<EnemyRocket>())
+                                .Where(r => r.RocketType == EnemyRocketType.Double).ToList();
+        while (doubles.Any(InFlight) && Time.time < 5f)
+        {
+            Engine.Frame();
+        }
+        foreach (var split in doubles)
+        {
+            Vector2 at = split.transform.position;
+            var children = Enumerable.Range(0, rockets.childCount).Select(i => rockets.GetChild(i).GetComponent<EnemyRocket>())
+                                     .Where(r => r.RocketType == EnemyRocketType.Normal && InFlight(r) && System.Math.Abs(r.transform.position.x - at.x) + System.Math.Abs(r.transform.position.y - at.y) < 0.5f).ToList();
+            Assert.Equal(2, children.Count);
+            // The first launched (the pool hands out its lowest free rocket first) aims between
+            // the split and the edge on its own side.
+            Assert.True(children[0].GetComponent<Rigidbody2D>().velocity.x * at.x > 0f);
+        }
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
     public void TheTrainingFlightFromTheSecurityRoomEndsWithTheTrainingResultAndNoLosses()
     {
         var play = new Play().NewGame();

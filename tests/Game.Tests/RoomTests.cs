@@ -45,6 +45,26 @@ public class RoomTests
     }
 
     [Fact]
+    public void AfterItsScenarioEventsTheQueenRoomShowsTheStubInsteadOfTheLastPicture()
+    {
+        var play = new Play().NewGame(newGameButton: "NewScenarioButton");
+        Play.Click("NewChapterCloseButton");
+        GameController.SetStat((int)Stats.Locations, new Bonus(1, 0));
+        GameController.instance.ChangeLocationState();
+        Play.OpenLocation(0);
+        Play.Click("RoomCloseButton");
+        GameManager.ScenarioEventsCompleted[419] = 1;
+        Play.OpenRoom(RoomTypes.ROOM_TYPE_QUEEN);
+        var girl = play.Canvas.GetBeeGirlPanel();
+        Assert.True(girl.gameObject.activeSelf);
+        Assert.Equal("StubBG2", Play.Field<Image>(girl, "StubPanel").sprite.name);
+        Assert.True(Play.Field<Image>(girl, "StubPanel").gameObject.activeSelf);
+        Assert.False(Play.Field<GameObject>(girl, "LocationPanel").activeSelf);
+        Assert.False(Play.Field<UnityEngine.Video.VideoPlayer>(girl, "GirlVideo").gameObject.activeSelf);
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
+    [Fact]
     public void UpgradingARoomSpendsPartsAndAppliesTheNextLevel()
     {
         var play = new Play().NewGame();

@@ -34,6 +34,29 @@ public class StartTests
         Assert.Equal(0, Debug.ErrorCount);
     }
 
+    [Fact]
+    public void TablesReadTheirDecimalPointOnAMachineThatWritesAComma()
+    {
+        var saved = System.Globalization.CultureInfo.CurrentCulture;
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = " ";
+        System.Globalization.CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Assert.Equal(1.5f, new GameScenarioGoals(1, "4;1.5").GoalConditions[4]);
+            var achievement = new IngameAchievements("4;1.5", "30;2.5");
+            Assert.Equal(1.5f, achievement.Conditions[4]);
+            Assert.Equal(2.5f, achievement.Stats[30].BonusValue);
+            Assert.Equal(1.5f, new LocationInfoScript(1, 3, "17;1.5", "4;20_40").Conditions[17]);
+            Assert.Equal(1.5f, new GameEvents(1, 0, "4;1.5", "", "", false).EventConditions[4]);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = saved;
+        }
+    }
+
     // ---- job 2: language ----
 
     [Fact]
@@ -311,6 +334,28 @@ public class StartTests
         Assert.Same(apply, Selected());
     }
 
+    [Fact]
+    public void NavigationEndsWithNoneAtAnUnsetLinkOrALoopOfLockedButtons()
+    {
+        new Play();
+        var from = NaviButton("From", true);
+        var locked = NaviButton("Locked", false);
+        var lockedToo = NaviButton("LockedToo", false);
+        from.GetComponent<UINavi>().SetRight(locked);
+        EventSystem.current.SetSelectedGameObject(from.gameObject);
+        // The locked button has no link to the right: the selection stays.
+        Move(GameCanvas.Horizontal, 1f);
+        Assert.Same(from.gameObject, Selected());
+        Assert.Equal(0, Debug.ErrorCount);
+
+        // The locked buttons lead to each other: the move still ends.
+        locked.GetComponent<UINavi>().SetRight(lockedToo);
+        lockedToo.GetComponent<UINavi>().SetRight(locked);
+        Assert.True(System.Threading.Tasks.Task.Run(() => Move(GameCanvas.Horizontal, 1f)).Wait(10000));
+        Assert.Same(from.gameObject, Selected());
+        Assert.Equal(0, Debug.ErrorCount);
+    }
+
     // ---- job 26: presentation helpers ----
 
     [Fact]
@@ -332,6 +377,7 @@ public class StartTests
         var mask = Engine.Find("Darkness_0").GetComponent<InvertedMaskImage>();
         Assert.Equal((int)CompareFunction.NotEqual, mask.materialForRendering.GetInt("_StencilComp"));
         Assert.Equal(0, mask.material.GetInt("_StencilComp"));
+        Assert.Same(mask.materialForRendering, mask.materialForRendering);
         Assert.Equal(0, Debug.ErrorCount);
     }
 
@@ -389,6 +435,14 @@ public class StartTests
     private static Transform Grid(Play play) => Play.Field<Transform>(play.Canvas.GetIngameAchievementsPanel().GetComponent<IngameAchievementsPanel>(), "GridPanel");
 
     private static GameObject Selected() => EventSystem.current.currentSelectedGameObject;
+
+    private static Button NaviButton(string name, bool interactable)
+    {
+        var button = new GameObject(name).AddComponent<Button>();
+        button.interactable = interactable;
+        button.gameObject.AddComponent<UINavi>();
+        return button;
+    }
 
     // Holds the axis for some frames, then releases it.
     private static void Move(string axis, float value, int frames = 1)

@@ -43,6 +43,9 @@ public class TutorialTests
         Play.Click("Button1");
         Next(8);
         Assert.Equal(Tutorial.ADD_BEE_TO_CONTROL1, Phase);
+        // The next button sits in its panel under the text, lower the taller the text.
+        var text = Play.Field<TMPro.TMP_Text>(GameController.instance.GetComponent<Tutorial>(), "TutorialText");
+        Assert.Equal(Tutorial.TUTORIAL_NEXT_BUTTON_POS_Y + (text.preferredHeight - 26.77f) / 2, Engine.Find("TutorialButton").transform.localPosition.y, 3);
         return play;
     }
 
