@@ -10,11 +10,12 @@ public class InvertedMaskImage : Image {
         get {
             // One copy is kept and made anew only when the base material changes, so a read
             // doesn't leave another material behind.
-            if (_material == null || _baseMaterial != base.materialForRendering) {
+            Material baseMaterial = base.materialForRendering;
+            if (_material == null || _baseMaterial != baseMaterial) {
                 if (_material != null) {
                     Destroy(_material);
                 }
-                _baseMaterial = base.materialForRendering;
+                _baseMaterial = baseMaterial;
                 _material = new Material(_baseMaterial);
                 // NotEqual inverts the mask, so this image draws only where the mask stencil isn't
                 // set.

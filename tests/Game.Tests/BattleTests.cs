@@ -102,8 +102,9 @@ public class BattleTests
         // Two Doubles fall straight down, one on each half of the screen.
         panel.AddMissle(EnemyRocketType.Double, new Vector2(-4f, 3f), 180f);
         panel.AddMissle(EnemyRocketType.Double, new Vector2(4f, 3f), 180f);
-        var doubles = Enumerable.Range(0, rockets.childCount).Select(i => rockets.GetChild(i).GetComponent<EnemyRocket>())
-                                .Where(r => r.RocketType == EnemyRocketType.Double).ToList();
+        // In pool order; the split's children may be new ones.
+        IEnumerable<EnemyRocket> All() => Enumerable.Range(0, rockets.childCount).Select(i => rockets.GetChild(i).GetComponent<EnemyRocket>());
+        var doubles = All().Where(r => r.RocketType == EnemyRocketType.Double).ToList();
         while (doubles.Any(InFlight) && Time.time < 5f)
         {
             Engine.Frame();
@@ -111,8 +112,7 @@ public class BattleTests
         foreach (var split in doubles)
         {
             Vector2 at = split.transform.position;
-            var children = Enumerable.Range(0, rockets.childCount).Select(i => rockets.GetChild(i).GetComponent<EnemyRocket>())
-                                     .Where(r => r.RocketType == EnemyRocketType.Normal && InFlight(r) && System.Math.Abs(r.transform.position.x - at.x) + System.Math.Abs(r.transform.position.y - at.y) < 0.5f).ToList();
+            var children = All().Where(r => r.RocketType == EnemyRocketType.Normal && InFlight(r) && System.Math.Abs(r.transform.position.x - at.x) + System.Math.Abs(r.transform.position.y - at.y) < 0.5f).ToList();
             Assert.Equal(2, children.Count);
             // The first launched (the pool hands out its lowest free rocket first) aims between
             // the split and the edge on its own side.
