@@ -49,7 +49,7 @@ public class ArtifactsPanel : MonoBehaviour {
     }
 
     public void PanelCloseButton() {
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         gameObject.SetActive(false);
     }
 }

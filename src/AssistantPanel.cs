@@ -39,7 +39,7 @@ public class AssistantPanel : MonoBehaviour {
         // otherwise older handlers would also fire.
         Button1.GetComponent<Button>().onClick.RemoveAllListeners();
         Button1.GetComponent<Button>().onClick.AddListener(() => {
-            GameManager.CanvasGame.PlaySound(1);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
             
             // Button 1 returns to play: closes the character panel and restores the lower
             // interface.
@@ -54,7 +54,7 @@ public class AssistantPanel : MonoBehaviour {
         Button2.SetActive(true);
         Button2.GetComponent<Button>().onClick.RemoveAllListeners();
         Button2.GetComponent<Button>().onClick.AddListener(() => {
-            GameManager.CanvasGame.PlaySound(1);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
             GameManager.CanvasGame.GetInterfaceLowPanel().SetActive(true);
             
             // Button 2 ends the day even with bees still free.
@@ -81,7 +81,7 @@ public class AssistantPanel : MonoBehaviour {
                 Button1.SetActive(true);
                 Button1.GetComponent<Button>().onClick.RemoveAllListeners();
                 Button1.GetComponent<Button>().onClick.AddListener(() => {
-                    GameManager.CanvasGame.PlaySound(1);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
                     GameManager.CanvasGame.GetInterfaceLowPanel().SetActive(true);
                     
                     GameManager.CanvasGame.GetBeeGirlPanel().DisableWindow();
@@ -95,7 +95,7 @@ public class AssistantPanel : MonoBehaviour {
                 Button2.SetActive(true);
                 Button2.GetComponent<Button>().onClick.RemoveAllListeners();
                 Button2.GetComponent<Button>().onClick.AddListener(() => {
-                    GameManager.CanvasGame.PlaySound(1);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
                     // Declining the tutorial jumps to phase 100 and redraws the panel, which then
                     // shows the start-game prompt.
                     GameManager.TutorialPhase = 100;
@@ -112,7 +112,7 @@ public class AssistantPanel : MonoBehaviour {
                 Button1.SetActive(true);
                 Button1.GetComponent<Button>().onClick.RemoveAllListeners();
                 Button1.GetComponent<Button>().onClick.AddListener(() => {
-                    GameManager.CanvasGame.PlaySound(1);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
                     GameManager.CanvasGame.GetInterfaceLowPanel().SetActive(true);
                     
                     GameManager.CanvasGame.GetBeeGirlPanel().DisableWindow();

@@ -60,7 +60,7 @@ public class CompleteAchievementPanel : MonoBehaviour
         float currTime = 0f;
         while (_achievements.Count > 0)
         {
-            GameManager.CanvasGame.PlaySound(5, false, false);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ACHIEVEMENT, false, false);
             Name.text = GameController.getLocalization("ACHIEVEMENT_NAME_" + _achievements[0]);
             Icon.sprite = GameController.instance.GetSprite("Achievement_" + _achievements[0]);
             // Levels start at 1, so level 1 uses the first border sprite; level 0 would index out

@@ -100,7 +100,7 @@ public class EventsPanel : MonoBehaviour
     /// </summary>
     public void AnswerButton(int answerIndex)
     {
-        GameManager.CanvasGame.PlaySound(1);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
         string text = string.Empty;
         if (_scenarioEvent)
         {
@@ -153,7 +153,7 @@ public class EventsPanel : MonoBehaviour
     /// </summary>
     public void PanelCloseButton()
     {
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         gameObject.SetActive(false);
         GameManager.CanvasGame.GetBeeGirlPanel().DisableWindow();
         if (GameManager.GameOver)

@@ -87,7 +87,7 @@ public class GoalPanel : MonoBehaviour
 
     public void CompleteGoalButton()
     {
-        GameManager.CanvasGame.PlaySound(4, false, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_MODERNIZATION, false, false);
         // Completing subtracts each condition value as a negative Bonus with 0 days, e.g. a
         // condition of 50 deducts 50 from that stat.
         foreach (KeyValuePair<int, float> current in GameManager.GameScenarioGoalsText[GameManager.Goals[_goalIndex].GoalNum].GoalConditions)
@@ -115,7 +115,7 @@ public class GoalPanel : MonoBehaviour
 
     public void PanelCloseButton()
     {
-        GameManager.CanvasGame.PlaySound(2, false, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE, false, false);
         gameObject.SetActive(false);
     }
 }

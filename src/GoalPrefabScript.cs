@@ -26,7 +26,7 @@ public class GoalPrefabScript : MonoBehaviour
 
     public void OpenGoalWindow()
     {
-        GameManager.CanvasGame.PlaySound(2, false, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE, false, false);
         // Hands the stored index to the shared goal panel, which opens itself.
         GameManager.CanvasGame.GetGoalPanel().GetComponent<GoalPanel>().SetGoal(_goalIndex);
     }

@@ -48,7 +48,7 @@ public class IngameAchievementScript : MonoBehaviour
             // from the player.
             if (!_closing)
             {
-                GameManager.CanvasGame.PlaySound(3, false, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE, false, false);
             }
             GameManager.CanvasGame.GetIngameAchievementsPanel().GetComponent<IngameAchievementsPanel>().SetActiveAchievementPanel(_type);
         }

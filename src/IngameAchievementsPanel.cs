@@ -179,7 +179,7 @@ public class IngameAchievementsPanel : MonoBehaviour
 
     public void ApplyButton()
     {
-        GameManager.CanvasGame.PlaySound(2, false, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE, false, false);
         // New game starts with whichever achievements are in ActiveIngameAchievements at this
         // moment.
         GameController.instance.StartNewGame();
@@ -188,7 +188,7 @@ public class IngameAchievementsPanel : MonoBehaviour
 
     public void AchievementActivateButton()
     {
-        GameManager.CanvasGame.PlaySound(0, false, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false, false);
         if (_isActivate)
         {
             SaveLoadScript.Nodes.ActiveIngameAchievements.Add(_achievementType);

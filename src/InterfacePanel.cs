@@ -339,7 +339,7 @@ public class InterfacePanel : MonoBehaviour
     }
     public void MenuButton()
     {
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         // The previous state is kept so it can be restored after the menu closes.
         GameManager.OldGameState = GameManager.GameState;
         GameManager.GameState = States.Menu;
@@ -347,7 +347,7 @@ public class InterfacePanel : MonoBehaviour
     }
     public void MenuCloseButton()
     {
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         GameManager.CanvasGame.GetMenuPanel().SetActive(false);
         GameManager.GameState = GameManager.OldGameState;
     }
@@ -357,12 +357,12 @@ public class InterfacePanel : MonoBehaviour
         {
             return;
         }
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         GameManager.CanvasGame.GetMarketPanel().SetActive(true);
     }
     public void ArtifactsButton()
     {
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         GameManager.CanvasGame.GetArtifactsPanel().SetActive(true);
     }
     public void EndDayButton(bool withSound)
@@ -382,7 +382,7 @@ public class InterfacePanel : MonoBehaviour
         }
         if (withSound)
         {
-            GameManager.CanvasGame.PlaySound(2);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         }
 
         // While free bees remain, the first press shows the reminder and stops. A press made while

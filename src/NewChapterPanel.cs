@@ -21,7 +21,7 @@ public class NewChapterPanel : MonoBehaviour
 
     public void PanelCloseButton()
     {
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         gameObject.SetActive(false);
     }
 }

@@ -336,15 +336,15 @@ public class ResultPanel : MonoBehaviour
             {
                 if (damagePercent >= 0.5f)
                 {
-                    GameManager.CanvasGame.PlaySound(12);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_WIN);
                 }
                 else if (damagePercent >= 0.2f)
                 {
-                    GameManager.CanvasGame.PlaySound(11);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_NEUTRAL);
                 }
                 else
                 {
-                    GameManager.CanvasGame.PlaySound(10);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_LOSE);
                 }
 
                 if (GameManager.CurrentScenarioEventNum == 54)
@@ -370,7 +370,7 @@ public class ResultPanel : MonoBehaviour
             {
                 if (damagePercent >= 0.5f)
                 {
-                    GameManager.CanvasGame.PlaySound(12);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_WIN);
 
                     if (GameManager.CurrentScenarioEventNum == 7 || GameManager.CurrentScenarioEventNum == 8)
                     {
@@ -518,7 +518,7 @@ public class ResultPanel : MonoBehaviour
                 }
                 else if (damagePercent >= 0.2f)
                 {
-                    GameManager.CanvasGame.PlaySound(11);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_NEUTRAL);
 
                     if (GameManager.CurrentScenarioEventNum == 7 || GameManager.CurrentScenarioEventNum == 8)
                     {
@@ -679,7 +679,7 @@ public class ResultPanel : MonoBehaviour
                 }
                 else
                 {
-                    GameManager.CanvasGame.PlaySound(10);
+                    GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_LOSE);
 
                     if (GameManager.CurrentScenarioEventNum == 7 || GameManager.CurrentScenarioEventNum == 8)
                     {
@@ -761,7 +761,7 @@ public class ResultPanel : MonoBehaviour
         }
         else if (damagePercent >= 0.5f)
         {
-            GameManager.CanvasGame.PlaySound(12);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_WIN);
 
             if (isTraining)
             {
@@ -801,7 +801,7 @@ public class ResultPanel : MonoBehaviour
         }
         else if (damagePercent >= 0.2f)
         {
-            GameManager.CanvasGame.PlaySound(11);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_NEUTRAL);
 
             if (isTraining)
             {
@@ -814,7 +814,7 @@ public class ResultPanel : MonoBehaviour
         }
         else
         {
-            GameManager.CanvasGame.PlaySound(10);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_LOSE);
 
             if (isTraining)
             {
@@ -1018,7 +1018,7 @@ public class ResultPanel : MonoBehaviour
     {
         if (withSound)
         {
-            GameManager.CanvasGame.PlaySound(1);
+            GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
         }
 
         gameObject.SetActive(false);

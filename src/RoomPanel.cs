@@ -154,7 +154,7 @@ public class RoomPanel : MonoBehaviour
             }
         }
 
-        GameManager.CanvasGame.PlaySound(2, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE, false);
 
         RoomIcon.sprite = RoomIconSprites[roomType];
         GameManager.CanvasGame.GetBeeGirlPanel().SetGirlByRoom(_roomType, 0);
@@ -192,14 +192,14 @@ public class RoomPanel : MonoBehaviour
             // Если в комнате есть пчёлки ОР, то убираем их
             if (GameManager.Rooms[_roomType].BeeCount > 0)
             {
-                GameManager.CanvasGame.PlaySound(3, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE, false);
                 GameManager.BeeCount += GameManager.Rooms[_roomType].BeeCount;
                 GameManager.Rooms[_roomType].BeeCount = 0;
             }
             // Иначе добавляем их
             else if (GameController.getBeeCount() > 0)
             {
-                GameManager.CanvasGame.PlaySound(3, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE, false);
                 GameManager.Rooms[_roomType].BeeCount = GameController.getBeeCount();
                 GameManager.BeeCount -= GameManager.Rooms[_roomType].BeeCount;
             }
@@ -222,7 +222,7 @@ public class RoomPanel : MonoBehaviour
             // Если в точке есть пчёлки ОР, то убираем их
             if (GameManager.ScoutingLocations[_locationNum].BeeCount > 0)
             {
-                GameManager.CanvasGame.PlaySound(3, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE, false);
                 GameManager.BeeCount += GameManager.ScoutingLocations[_locationNum].BeeCount;
                 GameManager.ScoutingLocations[_locationNum].BeeCount = 0;
                 GameController.instance.GetLocations()[_locationNum].SetBee(0);
@@ -230,7 +230,7 @@ public class RoomPanel : MonoBehaviour
             // Иначе добавляем их
             else if (GameController.getBeeCount() > 0)
             {
-                GameManager.CanvasGame.PlaySound(3, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE, false);
                 GameManager.ScoutingLocations[_locationNum].BeeCount = GameController.getBeeCount();
                 GameController.instance.GetLocations()[_locationNum].SetBee(GameManager.ScoutingLocations[_locationNum].BeeCount);
                 GameManager.BeeCount -= GameManager.ScoutingLocations[_locationNum].BeeCount;
@@ -516,7 +516,7 @@ public class RoomPanel : MonoBehaviour
             }
         }
 
-        GameManager.CanvasGame.PlaySound(2, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE, false);
         BtnUpgradeRoom.SetActive(false);
         ResourcePointPanel.SetActive(true);
         ControlRoomPanel.SetActive(false);
@@ -593,7 +593,7 @@ public class RoomPanel : MonoBehaviour
         {
             if (gameObject.activeSelf)
             {
-                GameManager.CanvasGame.PlaySound(0, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
             }
 
             GameManager.ResearchType = typeNum;
@@ -607,7 +607,7 @@ public class RoomPanel : MonoBehaviour
         {
             if (gameObject.activeSelf)
             {
-                GameManager.CanvasGame.PlaySound(0, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
             }
             GameManager.CurrentResearchStage = stageNum + 1;
         }
@@ -660,7 +660,7 @@ public class RoomPanel : MonoBehaviour
         {
             if (gameObject.activeSelf)
             {
-                GameManager.CanvasGame.PlaySound(0, false);
+                GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
             }
             GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority = typeNum;
         }
@@ -688,7 +688,7 @@ public class RoomPanel : MonoBehaviour
             return;
         }
 
-        GameManager.CanvasGame.PlaySound(0, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
         foreach (var stat in GameManager.GameItemsText[_activeItemNum].Stats)
         {
             GameController.SetStat(stat.Key, stat.Value);
@@ -797,7 +797,7 @@ public class RoomPanel : MonoBehaviour
     // Починка комнаты
     public void RepairRoomButton()
     {
-        GameManager.CanvasGame.PlaySound(0, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
 
         var brokenPartsCount = GameController.getCostRoomRepair();
         // Parts are taken with no check here; the repair button is enabled only when there are
@@ -843,7 +843,7 @@ public class RoomPanel : MonoBehaviour
             }
         }
 
-        GameManager.CanvasGame.PlaySound(0, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
         GameManager.CanvasGame.GetUpgradePanel().SetUpgradePanel(_roomType);
         GameManager.CanvasGame.GetUpgradePanel().gameObject.SetActive(true);
     }
@@ -856,7 +856,7 @@ public class RoomPanel : MonoBehaviour
             GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
         }
 
-        GameManager.CanvasGame.PlaySound(0, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
         GameManager.CanvasGame.GetBeeGirlPanel().DisableWindow();
         GameManager.CanvasGame.GetInterfacePanel().GetTopPanel().SetActive(false);
         GameManager.CanvasGame.GetGamePanel().SetActive(false);
@@ -876,7 +876,7 @@ public class RoomPanel : MonoBehaviour
             }
         }
 
-        GameManager.CanvasGame.PlaySound(0, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_UPGRADE, false);
 
         GameManager.CanvasGame.GetSciencePanel().SetSciencesPanel();
     }
@@ -889,7 +889,7 @@ public class RoomPanel : MonoBehaviour
             GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
         }
 
-        GameManager.CanvasGame.PlaySound(7, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_START_RESEARCH, false);
 
         var costValue = GameController.getCostResearch();
         // Biomaterial is charged before a research is picked. If no research matches,
@@ -922,7 +922,7 @@ public class RoomPanel : MonoBehaviour
     // Создать новую пчелу
     public void CreateBeeButton()
     {
-        GameManager.CanvasGame.PlaySound(6, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CREATE_BEE, false);
 
         var costValue = GameController.getCostBeeCreate();
         GameManager.BiomaterialCount -= costValue;
@@ -962,7 +962,7 @@ public class RoomPanel : MonoBehaviour
             }
         }
 
-        GameManager.CanvasGame.PlaySound(3, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE, false);
 
         if (_roomType == RoomTypes.ROOM_TYPE_SCOUTING_LOCATION)
         {
@@ -993,7 +993,7 @@ public class RoomPanel : MonoBehaviour
             return;
         }
 
-        GameManager.CanvasGame.PlaySound(3, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE, false);
 
         if (_roomType == RoomTypes.ROOM_TYPE_SCOUTING_LOCATION)
         {
@@ -1211,7 +1211,7 @@ public class RoomPanel : MonoBehaviour
             }
         }
 
-        GameManager.CanvasGame.PlaySound(2, false);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE, false);
         GameManager.CanvasGame.GetBeeGirlPanel().DisableWindow();
 
         // Closing the panel in phase 31 brings back the tutorial panel.

@@ -114,7 +114,7 @@ public class RoomScript : MonoBehaviour {
             return;
         }
 
-        GameManager.CanvasGame.PlaySound(3);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE);
         //Добавляем на Локацию
     	if (RoomType == RoomTypes.ROOM_TYPE_SCOUTING_LOCATION) {
 			// A location's bees live in GameManager.ScoutingLocations[LocationNum], not in this
@@ -149,7 +149,7 @@ public class RoomScript : MonoBehaviour {
             }
         }
 
-        GameManager.CanvasGame.PlaySound(3);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE);
 		//Забираем с Локации
 		if(RoomType == RoomTypes.ROOM_TYPE_SCOUTING_LOCATION) {
 			GameManager.ScoutingLocations[LocationNum].BeeCount--;
@@ -186,7 +186,7 @@ public class RoomScript : MonoBehaviour {
             }
         }
         
-        GameManager.CanvasGame.PlaySound(3);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE);
     	// Assigns every free bee and replaces, not adds to, this room's count; BeeChange shows
     	// add-all only while the room is empty.
     	BeeCount = GameController.getBeeCount(); ;
@@ -203,7 +203,7 @@ public class RoomScript : MonoBehaviour {
             return;
         }
 
-        GameManager.CanvasGame.PlaySound(3);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE);
 
     	// Returns the whole room count to the free pool before zeroing it.
     	GameManager.BeeCount += BeeCount;

@@ -26,7 +26,7 @@ public class SciencePanel : MonoBehaviour
 
     public void PanelCloseButton()
     {
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         gameObject.SetActive(false);
     }
 }

@@ -72,7 +72,7 @@ public class UpgradePanel : MonoBehaviour
             }
         }
 
-        GameManager.CanvasGame.PlaySound(4);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_MODERNIZATION);
         GameManager.PartsCount -= _costUpgrade;
 
         // The caps are checked before adding, so the total can pass 100000 by one cost. After that
@@ -132,7 +132,7 @@ public class UpgradePanel : MonoBehaviour
             }            
         }
 
-        GameManager.CanvasGame.PlaySound(2);
+        GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_CLOSE);
         gameObject.SetActive(false);
     }
 }
