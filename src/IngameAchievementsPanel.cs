@@ -42,7 +42,7 @@ public class IngameAchievementsPanel : MonoBehaviour
     {
         // The "ACTIVE" format takes the active count and the cap of 4, e.g. "2 of 4" with that
         // string.
-        string text = string.Format(GameController.getLocalization("ACTIVE"), SaveLoadScript.Nodes.ActiveIngameAchievements.Count, 4);
+        string text = string.Format(GameController.getLocalization("ACTIVE"), SaveLoadScript.Nodes.ActiveIngameAchievements.Count, GameManager.ACTIVE_INGAME_ACHIEVEMENTS_MAX_COUNT);
         Title.text = string.Format("{0} ({1})", GameController.getLocalization("BONUSES"), text);
         foreach (int current in GameManager.IngameAchievementsText.Keys)
         {
@@ -102,7 +102,7 @@ public class IngameAchievementsPanel : MonoBehaviour
     {
         // Reset so the first toggle click always opens the detail panel rather than closing it.
         _achievementType = 0;
-        string text = string.Format(GameController.getLocalization("ACTIVE"), SaveLoadScript.Nodes.ActiveIngameAchievements.Count, 4);
+        string text = string.Format(GameController.getLocalization("ACTIVE"), SaveLoadScript.Nodes.ActiveIngameAchievements.Count, GameManager.ACTIVE_INGAME_ACHIEVEMENTS_MAX_COUNT);
         Title.text = string.Format("{0} ({1})", GameController.getLocalization("BONUSES"), text);
         ActiveAchievementPanel.SetActive(false);
     }
@@ -173,7 +173,7 @@ public class IngameAchievementsPanel : MonoBehaviour
         ActivateText.SetActive(_isActivate);
         DeactivateText.SetActive(!_isActivate);
         // Activating needs level above 0 and fewer than 4 active; deactivating is always allowed.
-        ActivateButton.GetComponent<Button>().interactable = (SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] > 0 && SaveLoadScript.Nodes.ActiveIngameAchievements.Count < 4 || !_isActivate);
+        ActivateButton.GetComponent<Button>().interactable = (SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] > 0 && SaveLoadScript.Nodes.ActiveIngameAchievements.Count < GameManager.ACTIVE_INGAME_ACHIEVEMENTS_MAX_COUNT || !_isActivate);
         ActiveAchievementPanel.SetActive(true);
     }
 
@@ -202,7 +202,7 @@ public class IngameAchievementsPanel : MonoBehaviour
         _isActivate = !_isActivate;
         ActivateText.SetActive(_isActivate);
         DeactivateText.SetActive(!_isActivate);
-        string text = string.Format(GameController.getLocalization("ACTIVE"), SaveLoadScript.Nodes.ActiveIngameAchievements.Count, 4);
+        string text = string.Format(GameController.getLocalization("ACTIVE"), SaveLoadScript.Nodes.ActiveIngameAchievements.Count, GameManager.ACTIVE_INGAME_ACHIEVEMENTS_MAX_COUNT);
         Title.text = string.Format("{0} ({1})", GameController.getLocalization("BONUSES"), text);
         // Relies on type N being child N-1, matching the creation order in Awake.
         GridPanel.GetChild(_achievementType - 1).GetComponent<IngameAchievementScript>().CheckAchievement();

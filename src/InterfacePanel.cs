@@ -416,7 +416,7 @@ public class InterfacePanel : MonoBehaviour
                     // bee is made once that reaches CreateNewBeeInDays plus bonus 68. Example: 3
                     // days and a bonus of 0 means that on the third counted day Next becomes 4,
                     // the test 3 < 3 fails, and the counters reset.
-                    if (GameManager.NextProgressCreateNewBee - 1 < GameManager.CreateNewBeeInDays + (int)GameController.getBonus(68))
+                    if (GameManager.NextProgressCreateNewBee - 1 < GameManager.CreateNewBeeInDays + (int)GameController.getBonus(GameManager.STAT_CREATE_NEW_BEE_PROCESS))
                     {
                         break;
                     }
@@ -435,12 +435,12 @@ public class InterfacePanel : MonoBehaviour
                     // A radar value of 1000 or more reveals the secret locations once per game.
                     // Like the pity rule below, it needs either fewer than 3 locations or one that
                     // has run out of days.
-                    if (GameController.getRadarValue() >= 1000 && !GameManager.SecretLocationFound && (GameManager.ScoutingLocations.Count < 3 ||
+                    if (GameController.getRadarValue() >= 1000 && !GameManager.SecretLocationFound && (GameManager.ScoutingLocations.Count < GameManager.MAX_SCOUTING_LOCATIONS_COUNT ||
                                                                                                          GameManager.ScoutingLocations.Any(x => x.DaysCount < 1)))
                     {
                         GameManager.LocationNotFoundDaysCount = 0;
                         GameManager.SecretLocationFound = true;
-                        locationsToAdd = GameManager.LocationsInfo.Values.Where(x => x.Conditions.ContainsKey(17) && x.Conditions[17] >= 1000).ToList();
+                        locationsToAdd = GameManager.LocationsInfo.Values.Where(x => x.Conditions.ContainsKey(GameManager.STAT_SCOUTING_RADAR) && x.Conditions[GameManager.STAT_SCOUTING_RADAR] >= 1000).ToList();
                         // Statistic counters stop at their caps.
                         if (SaveLoadScript.Nodes.FindLocationsCount < 1000)
                         {
@@ -449,12 +449,12 @@ public class InterfacePanel : MonoBehaviour
                     }
                     else if (randLoc < GameController.getChanceFindLocation(false) || (GameManager.Tutorial && GameManager.TutorialPhase < 42) ||
                         ((GameManager.LocationNotFoundDaysCount > 2 || GameManager.LocationNotFoundDaysCount > 1 && Random.value > 0.5f) &&
-                         (GameManager.ScoutingLocations.Count < 3 || GameManager.ScoutingLocations.Any(x => x.DaysCount < 1))))
+                         (GameManager.ScoutingLocations.Count < GameManager.MAX_SCOUTING_LOCATIONS_COUNT || GameManager.ScoutingLocations.Any(x => x.DaysCount < 1))))
                     {
                         GameManager.LocationNotFoundDaysCount = 0;
                         // Candidates exclude locations that are already active with days
                         // remaining.
-                        locationsToAdd = GameManager.LocationsInfo.Values.Where(x => x.Conditions.ContainsKey(17) &&
+                        locationsToAdd = GameManager.LocationsInfo.Values.Where(x => x.Conditions.ContainsKey(GameManager.STAT_SCOUTING_RADAR) &&
                                                                                      !GameManager.ScoutingLocations.Any(y => y.LocationNum == x.LocationNum && y.DaysCount > 0) &&
                                                                                      GameController.CheckStat(x.Conditions)).ToList();
                     }
@@ -714,7 +714,7 @@ public class InterfacePanel : MonoBehaviour
             GameManager.MarketDay -= 1;
             if (GameManager.MarketDay < 1)
             {
-                GameManager.MarketDay = 5;
+                GameManager.MarketDay = GameManager.MARKET_IN_DAYS_COUNT;
                 MarketIcon.interactable = true;
             }
             else

@@ -522,7 +522,7 @@ public class RoomPanel : MonoBehaviour
         ControlRoomPanel.SetActive(false);
         HospitalRoomPanel.SetActive(false);
         
-        RoomIcon.sprite = RoomIconSprites[7];
+        RoomIcon.sprite = RoomIconSprites[(int)RoomTypes.ROOM_TYPE_SCOUTING_LOCATION];
         _locationNum = locationNum;
         BrokenPanel.SetActive(false);
 
@@ -551,10 +551,10 @@ public class RoomPanel : MonoBehaviour
         BeeAddPanel.SetActive(true);
 
         // Проверка выбранного добываемого ресурса и его наличия
-        if ((GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 1 && !treasuresKeys.Contains(4)) ||
-            (GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 2 && !treasuresKeys.Contains(21)) ||
-            (GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 3 && !treasuresKeys.Contains(30)) ||
-            (GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 4 && !treasuresKeys.Contains(31)))
+        if ((GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 1 && !treasuresKeys.Contains((int)Resources.Energogel)) ||
+            (GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 2 && !treasuresKeys.Contains((int)Resources.Crystals)) ||
+            (GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 3 && !treasuresKeys.Contains((int)Resources.Biomaterial)) ||
+            (GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority == 4 && !treasuresKeys.Contains((int)Resources.Parts)))
         {
             GameManager.ScoutingLocations[_locationNum].ResourcesExtractPriority = 0;
         }
@@ -570,10 +570,10 @@ public class RoomPanel : MonoBehaviour
             {
                 ExtractResourceTypes[i].interactable = true;
             }
-            else if ((i == 1 && !treasuresKeys.Contains(4)) ||
-                (i == 2 && !treasuresKeys.Contains(21)) ||
-                (i == 3 && !treasuresKeys.Contains(30)) ||
-                (i == 4 && !treasuresKeys.Contains(31)))
+            else if ((i == 1 && !treasuresKeys.Contains((int)Resources.Energogel)) ||
+                (i == 2 && !treasuresKeys.Contains((int)Resources.Crystals)) ||
+                (i == 3 && !treasuresKeys.Contains((int)Resources.Biomaterial)) ||
+                (i == 4 && !treasuresKeys.Contains((int)Resources.Parts)))
             {
                 ExtractResourceTypes[i].interactable = false;
             }
@@ -933,7 +933,7 @@ public class RoomPanel : MonoBehaviour
         }
 
         // Sets the next birth from the base period plus bonus 68.
-        GameManager.NextProgressCreateNewBee = GameManager.CreateNewBeeInDays + (int)GameController.getBonus(68, 0);
+        GameManager.NextProgressCreateNewBee = GameManager.CreateNewBeeInDays + (int)GameController.getBonus(GameManager.STAT_CREATE_NEW_BEE_PROCESS, 0);
         SetRoomInfo();
     }
 

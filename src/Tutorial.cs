@@ -227,7 +227,7 @@ public class Tutorial : MonoBehaviour {
                 break;
             case ROOM_MODERNIZATE2:
                 //15
-                if(!GameManager.GameRoomLevelsText[3].ContainsKey(GameManager.Rooms[RoomTypes.ROOM_TYPE_PRODUCTION].RoomLevel+1)){
+                if(!GameManager.GameRoomLevelsText[(int)RoomTypes.ROOM_TYPE_PRODUCTION].ContainsKey(GameManager.Rooms[RoomTypes.ROOM_TYPE_PRODUCTION].RoomLevel+1)){
                     // Skipped steps call TutorialButtonClick again, which advances the phase once
                     // more and renders that step. When phases 15, 16 and 17 all skip, a single
                     // click lands on phase 18 through three nested calls.
@@ -243,7 +243,7 @@ public class Tutorial : MonoBehaviour {
                 break;
             case ROOM_MODERNIZATE3:
                 //16
-                if(!GameManager.GameRoomLevelsText[3].ContainsKey(GameManager.Rooms[RoomTypes.ROOM_TYPE_PRODUCTION].RoomLevel+1)){
+                if(!GameManager.GameRoomLevelsText[(int)RoomTypes.ROOM_TYPE_PRODUCTION].ContainsKey(GameManager.Rooms[RoomTypes.ROOM_TYPE_PRODUCTION].RoomLevel+1)){
                     TutorialButtonClick();
                 }else{
                     Darkness[12].SetActive(true);
@@ -255,7 +255,7 @@ public class Tutorial : MonoBehaviour {
                 break;
             case ROOM_MODERNIZATE4:
                 //17
-                if(!GameManager.GameRoomLevelsText[3].ContainsKey(GameManager.Rooms[RoomTypes.ROOM_TYPE_PRODUCTION].RoomLevel+1)){
+                if(!GameManager.GameRoomLevelsText[(int)RoomTypes.ROOM_TYPE_PRODUCTION].ContainsKey(GameManager.Rooms[RoomTypes.ROOM_TYPE_PRODUCTION].RoomLevel+1)){
                     TutorialButtonClick();
                 }else{
                     GameManager.CanvasGame.GetUpgradePanel().gameObject.SetActive(false);
