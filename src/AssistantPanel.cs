@@ -98,16 +98,16 @@ public class AssistantPanel : MonoBehaviour {
                     GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ANSWERS);
                     // Declining the tutorial jumps to phase 100 and redraws the panel, which then
                     // shows the start-game prompt.
-                    GameManager.TutorialPhase = 100;
+                    GameManager.TutorialPhase = Tutorial.TUTORIAL_CLOSE;
                 	SetTutorialPanel();
                 });
                 Button2Text.SetLocalizationKey("TUTORIAL_NO");
 
                 break;
-            case 100:
+            case Tutorial.TUTORIAL_CLOSE:
             // Phase 42 ends the tutorial the same way as 100, so it is mapped to 100.
-            case 42:
-                GameManager.TutorialPhase = 100;
+            case Tutorial.TUTORIAL_END:
+                GameManager.TutorialPhase = Tutorial.TUTORIAL_CLOSE;
 
                 Button1.SetActive(true);
                 Button1.GetComponent<Button>().onClick.RemoveAllListeners();

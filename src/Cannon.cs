@@ -49,7 +49,7 @@ public class Cannon : MonoBehaviour
         {
             // While the tutorial runs, aiming and firing stay locked until the tutorial passes
             // phase 39.
-            if (!GameManager.Tutorial || GameManager.TutorialPhase > 39)
+            if (!GameManager.Tutorial || GameManager.TutorialPhase > Tutorial.BATTLE_7)
             {
                 Vector3 newAngle = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 // Angle between straight up and the line to the cursor, always from 0 to 180. Past

@@ -129,7 +129,7 @@ public class InterfacePanel : MonoBehaviour
     public void SetToolTip(string text)
     {
         // Early in the tutorial, tooltips are suppressed except for research entries.
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100 && !text.Contains("RESEARCH_TYPE_"))
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE && !text.Contains("RESEARCH_TYPE_"))
         {
             return;
         }
@@ -146,7 +146,7 @@ public class InterfacePanel : MonoBehaviour
     }
     public void SetToolTipLocation(int locationNum)
     {
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100)
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE)
         {
             return;
         }
@@ -159,7 +159,7 @@ public class InterfacePanel : MonoBehaviour
     }
     public void EnableToolTip()
     {
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100)
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE)
         {
             return;
         }
@@ -353,7 +353,7 @@ public class InterfacePanel : MonoBehaviour
     }
     public void MarketButton()
     {
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100)
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE)
         {
             return;
         }
@@ -371,11 +371,11 @@ public class InterfacePanel : MonoBehaviour
         // moves the tutorial forward.
         if (GameManager.Tutorial)
         {
-            if (GameManager.TutorialPhase != 23 && GameManager.TutorialPhase < 100)
+            if (GameManager.TutorialPhase != Tutorial.END_TURN && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE)
             {
                 return;
             }
-            if (GameManager.TutorialPhase == 23)
+            if (GameManager.TutorialPhase == Tutorial.END_TURN)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -447,7 +447,7 @@ public class InterfacePanel : MonoBehaviour
                             SaveLoadScript.Nodes.FindLocationsCount++;
                         }
                     }
-                    else if (randLoc < GameController.getChanceFindLocation(false) || (GameManager.Tutorial && GameManager.TutorialPhase < 42) ||
+                    else if (randLoc < GameController.getChanceFindLocation(false) || (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_END) ||
                         ((GameManager.LocationNotFoundDaysCount > 2 || GameManager.LocationNotFoundDaysCount > 1 && Random.value > 0.5f) &&
                          (GameManager.ScoutingLocations.Count < GameManager.MAX_SCOUTING_LOCATIONS_COUNT || GameManager.ScoutingLocations.Any(x => x.DaysCount < 1))))
                     {
@@ -470,7 +470,7 @@ public class InterfacePanel : MonoBehaviour
                         }
                         // The early tutorial always adds location 1. Scenario 1 forces location 4
                         // while event 3 is pending and location 4 is not active.
-                        if (GameManager.Tutorial && GameManager.TutorialPhase < 26)
+                        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.ADD_BEE_TO_LOCATION1)
                         {
                             GameManager.CommonLocations.Add(1);
                         }
@@ -865,7 +865,7 @@ public class InterfacePanel : MonoBehaviour
         // In scenario mode, scripted events are queued only while no room event is pending. A
         // countdown of 0 qualifies on the same night it is set, because the decrement below runs
         // afterwards.
-        if (GameManager.GameMode == GameModes.Scenario_1 && (!GameManager.Tutorial || GameManager.TutorialPhase >= 100) && GameManager.RoomEvents.Count < 1)
+        if (GameManager.GameMode == GameModes.Scenario_1 && (!GameManager.Tutorial || GameManager.TutorialPhase >= Tutorial.TUTORIAL_CLOSE) && GameManager.RoomEvents.Count < 1)
         {
             foreach (int key in GameManager.NextScenarioEvents.Keys)
             {

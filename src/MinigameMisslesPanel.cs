@@ -44,7 +44,7 @@ public class MinigameMisslesPanel : MonoBehaviour
         SetMyMisslesText();
         GameManager.CanvasGame.PlaySound(GameManager.MUSIC_BATTLE_ROCKET, true, true);
         // While the tutorial explains the battle, the rockets wait for its StartBattle.
-        if (!GameManager.Tutorial || GameManager.TutorialPhase >= 100)
+        if (!GameManager.Tutorial || GameManager.TutorialPhase >= Tutorial.TUTORIAL_CLOSE)
         {
             StartBattle();
         }

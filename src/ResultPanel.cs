@@ -1026,7 +1026,7 @@ public class ResultPanel : MonoBehaviour
 
         // During the tutorial, queued events are chained only from phase 100 on. Before that,
         // closing only hides the panel.
-        if (!GameManager.Tutorial || GameManager.TutorialPhase >= 100)
+        if (!GameManager.Tutorial || GameManager.TutorialPhase >= Tutorial.TUTORIAL_CLOSE)
         {
             // Only one follow-up is opened, in order of priority: room events, then scenario
             // events, then a pending battle.
@@ -1050,7 +1050,7 @@ public class ResultPanel : MonoBehaviour
         if (GameManager.Tutorial)
         {
             // Closing the panel advances the tutorial at these two phases.
-            if (GameManager.TutorialPhase == 24 || GameManager.TutorialPhase == 40)
+            if (GameManager.TutorialPhase == Tutorial.NEW_TURN1 || GameManager.TutorialPhase == Tutorial.BATTLE_8)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }

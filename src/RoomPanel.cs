@@ -137,18 +137,18 @@ public class RoomPanel : MonoBehaviour
         {
             // Each guided phase allows only its own room to open; in some phases no room can open
             // at all.
-            if ((GameManager.TutorialPhase == 10 && _roomType != RoomTypes.ROOM_TYPE_CONTROL) ||
-                (GameManager.TutorialPhase == 13 && _roomType != RoomTypes.ROOM_TYPE_PRODUCTION) ||
-                (GameManager.TutorialPhase == 19 && _roomType != RoomTypes.ROOM_TYPE_LABORATORY) ||
-                (GameManager.TutorialPhase == 34 && _roomType != RoomTypes.ROOM_TYPE_SECURITY) ||
-                GameManager.TutorialPhase == 22 || GameManager.TutorialPhase == 23 || GameManager.TutorialPhase == 25 ||
-                GameManager.TutorialPhase == 26 || GameManager.TutorialPhase == 35)
+            if ((GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL1 && _roomType != RoomTypes.ROOM_TYPE_CONTROL) ||
+                (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_PRODUCTION1 && _roomType != RoomTypes.ROOM_TYPE_PRODUCTION) ||
+                (GameManager.TutorialPhase == Tutorial.RESEARCH_ADD1 && _roomType != RoomTypes.ROOM_TYPE_LABORATORY) ||
+                (GameManager.TutorialPhase == Tutorial.BATTLE_2 && _roomType != RoomTypes.ROOM_TYPE_SECURITY) ||
+                GameManager.TutorialPhase == Tutorial.ADD_BEE_RMB || GameManager.TutorialPhase == Tutorial.END_TURN || GameManager.TutorialPhase == Tutorial.REMOVE_BEE ||
+                GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_LOCATION1 || GameManager.TutorialPhase == Tutorial.BATTLE_3)
             {
                 return;
             }
             // Opening the expected room moves the tutorial forward.
-            if (GameManager.TutorialPhase == 10 || GameManager.TutorialPhase == 13 ||
-                GameManager.TutorialPhase == 19 || GameManager.TutorialPhase == 34)
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL1 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_PRODUCTION1 ||
+                GameManager.TutorialPhase == Tutorial.RESEARCH_ADD1 || GameManager.TutorialPhase == Tutorial.BATTLE_2)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -181,7 +181,7 @@ public class RoomPanel : MonoBehaviour
         // Right click toggles between two states: take every bee out, or put every free bee in.
         if (GameManager.ClickRMB)
         {
-            if (GameManager.Tutorial && GameManager.TutorialPhase == 22)
+            if (GameManager.Tutorial && GameManager.TutorialPhase == Tutorial.ADD_BEE_RMB)
             {
                 if (_roomType != RoomTypes.ROOM_TYPE_LABORATORY)
                 {
@@ -212,7 +212,7 @@ public class RoomPanel : MonoBehaviour
     public void ReturnAllBeeFromLocation(int locationNum)
     {
         // During the tutorial (phases below 100) bees cannot be pulled from locations.
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100)
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE)
         {
             return;
         }
@@ -506,11 +506,11 @@ public class RoomPanel : MonoBehaviour
 
         if (GameManager.Tutorial)     // В обучении
         {
-            if (GameManager.TutorialPhase == 25 || GameManager.TutorialPhase == 34)
+            if (GameManager.TutorialPhase == Tutorial.REMOVE_BEE || GameManager.TutorialPhase == Tutorial.BATTLE_2)
             {
                 return;
             }
-            if (GameManager.TutorialPhase == 26)
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_LOCATION1)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -683,7 +683,7 @@ public class RoomPanel : MonoBehaviour
     // Использование предмета
     public void ItemUseButton()
     {
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100)
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE)
         {
             return;
         }
@@ -831,13 +831,13 @@ public class RoomPanel : MonoBehaviour
     {
         if (GameManager.Tutorial)     // В обучении
         {
-            if (GameManager.TutorialPhase == 11 || GameManager.TutorialPhase == 12 ||
-                GameManager.TutorialPhase == 14 || GameManager.TutorialPhase == 18 ||
-                GameManager.TutorialPhase == 20 || GameManager.TutorialPhase == 21 || GameManager.TutorialPhase == 35)
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL2 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL3 ||
+                GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_PRODUCTION2 || GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE5 ||
+                GameManager.TutorialPhase == Tutorial.RESEARCH_ADD2 || GameManager.TutorialPhase == Tutorial.RESEARCH_ADD3 || GameManager.TutorialPhase == Tutorial.BATTLE_3)
             {
                 return;
             }
-            if (GameManager.TutorialPhase == 15)
+            if (GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE2)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -851,7 +851,7 @@ public class RoomPanel : MonoBehaviour
     // Кнопка тренировочного полёта
     public void RocketBattleTrainingButton()
     {
-        if (GameManager.Tutorial && GameManager.TutorialPhase == 35)
+        if (GameManager.Tutorial && GameManager.TutorialPhase == Tutorial.BATTLE_3)
         {
             GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
         }
@@ -870,7 +870,7 @@ public class RoomPanel : MonoBehaviour
     {
         if (GameManager.Tutorial)
         {
-            if (GameManager.TutorialPhase == 20 || GameManager.TutorialPhase == 21)
+            if (GameManager.TutorialPhase == Tutorial.RESEARCH_ADD2 || GameManager.TutorialPhase == Tutorial.RESEARCH_ADD3)
             {
                 return;
             }
@@ -884,7 +884,7 @@ public class RoomPanel : MonoBehaviour
     // Начать исследование
     public void ResearchingButton()
     {
-        if (GameManager.Tutorial && GameManager.TutorialPhase == 20)
+        if (GameManager.Tutorial && GameManager.TutorialPhase == Tutorial.RESEARCH_ADD2)
         {
             GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
         }
@@ -943,20 +943,20 @@ public class RoomPanel : MonoBehaviour
         if (GameManager.Tutorial)
         {
             // In these phases only one bee may be placed in the room.
-            if (GameManager.TutorialPhase == 11 || GameManager.TutorialPhase == 12 || GameManager.TutorialPhase == 14)
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL2 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL3 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_PRODUCTION2)
             {
                 if (GameManager.Rooms[_roomType].BeeCount > 0)
                 {
                     return;
                 }
             }
-            if (GameManager.TutorialPhase == 15 || GameManager.TutorialPhase == 16 || GameManager.TutorialPhase == 17 ||
-                GameManager.TutorialPhase == 18 || GameManager.TutorialPhase == 21 || GameManager.TutorialPhase == 27 ||
-                GameManager.TutorialPhase == 35)
+            if (GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE2 || GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE3 || GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE4 ||
+                GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE5 || GameManager.TutorialPhase == Tutorial.RESEARCH_ADD3 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_LOCATION2 ||
+                GameManager.TutorialPhase == Tutorial.BATTLE_3)
             {
                 return;
             }
-            if (GameManager.TutorialPhase == 11 || GameManager.TutorialPhase == 14)
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL2 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_PRODUCTION2)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -969,7 +969,7 @@ public class RoomPanel : MonoBehaviour
             GameManager.ScoutingLocations[_locationNum].BeeCount++;
             GameController.instance.GetLocations()[_locationNum].SetBee(GameManager.ScoutingLocations[_locationNum].BeeCount);
             // Tutorial phase 28 moves on only after a second bee reaches the location.
-            if (GameManager.Tutorial && GameManager.TutorialPhase == 28 && GameManager.ScoutingLocations[_locationNum].BeeCount > 1)
+            if (GameManager.Tutorial && GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_LOCATION3 && GameManager.ScoutingLocations[_locationNum].BeeCount > 1)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -988,7 +988,7 @@ public class RoomPanel : MonoBehaviour
     // Убрать пчелу с комнаты/локации
     public void BeeRemoveButton()
     {
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100)
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE)
         {
             return;
         }
@@ -1199,13 +1199,13 @@ public class RoomPanel : MonoBehaviour
     {
         if (GameManager.Tutorial)     // В обучении
         {
-            if (GameManager.TutorialPhase == 11 || GameManager.TutorialPhase == 14 ||
-                GameManager.TutorialPhase == 15 || GameManager.TutorialPhase == 20 ||
-                GameManager.TutorialPhase == 27 || GameManager.TutorialPhase == 28 || GameManager.TutorialPhase == 35)
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL2 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_PRODUCTION2 ||
+                GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE2 || GameManager.TutorialPhase == Tutorial.RESEARCH_ADD2 ||
+                GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_LOCATION2 || GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_LOCATION3 || GameManager.TutorialPhase == Tutorial.BATTLE_3)
             {
                 return;
             }
-            if (GameManager.TutorialPhase == 12 || GameManager.TutorialPhase == 18 || GameManager.TutorialPhase == 21)
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_CONTROL3 || GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE5 || GameManager.TutorialPhase == Tutorial.RESEARCH_ADD3)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -1215,7 +1215,7 @@ public class RoomPanel : MonoBehaviour
         GameManager.CanvasGame.GetBeeGirlPanel().DisableWindow();
 
         // Closing the panel in phase 31 brings back the tutorial panel.
-        if (GameManager.Tutorial && GameManager.TutorialPhase == 31)
+        if (GameManager.Tutorial && GameManager.TutorialPhase == Tutorial.ADD_BEE_TO_LOCATION6)
         {
             GameController.instance.GetComponent<Tutorial>().SetTutorialPanel(true);
         }

@@ -110,7 +110,7 @@ public class RoomScript : MonoBehaviour {
 	public void BeeAddButton() {
         // During the tutorial, phases below 100 lock this button; 100 and above count as tutorial
         // finished.
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100) {
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE) {
             return;
         }
 
@@ -142,9 +142,9 @@ public class RoomScript : MonoBehaviour {
         if (GameManager.Tutorial) {
             // In tutorial phase 25 only the laboratory may remove a bee; every other phase below
             // 100 blocks removal.
-            if (GameManager.TutorialPhase < 100 && GameManager.TutorialPhase != 25) {
+            if (GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE && GameManager.TutorialPhase != Tutorial.REMOVE_BEE) {
                 return;
-            } else if (GameManager.TutorialPhase == 25 && RoomType != RoomTypes.ROOM_TYPE_LABORATORY){
+            } else if (GameManager.TutorialPhase == Tutorial.REMOVE_BEE && RoomType != RoomTypes.ROOM_TYPE_LABORATORY){
                 return;
             }
         }
@@ -165,17 +165,17 @@ public class RoomScript : MonoBehaviour {
         RoomBeeChange();
 
         // Phase 25 moves on once more than one bee is free again.
-        if (GameManager.Tutorial && GameManager.TutorialPhase == 25 && GameController.getBeeCount() > 1) {
+        if (GameManager.Tutorial && GameManager.TutorialPhase == Tutorial.REMOVE_BEE && GameController.getBeeCount() > 1) {
             GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
         }
     }
     
     //Добавляем всех свободных бичей в Рум
     public void AddAllBeeButton() {
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100) {
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE) {
             // In phase 22 only the laboratory's add-all is allowed, and using it advances the
             // tutorial.
-            if (GameManager.TutorialPhase == 22) {
+            if (GameManager.TutorialPhase == Tutorial.ADD_BEE_RMB) {
                 if (RoomType != RoomTypes.ROOM_TYPE_LABORATORY) {
                     return;
                 } else {
@@ -199,7 +199,7 @@ public class RoomScript : MonoBehaviour {
     //Убираем всех бичей
     //Повесить на Кнопку уменьшения бичика
     public void RemoveAllBeeButton() {
-        if (GameManager.Tutorial && GameManager.TutorialPhase < 100) {
+        if (GameManager.Tutorial && GameManager.TutorialPhase < Tutorial.TUTORIAL_CLOSE) {
             return;
         }
 

@@ -51,7 +51,7 @@ public class UpgradePanel : MonoBehaviour
 
         // In tutorial phase 16 the player may not afford the upgrade. The tutorial click is then
         // sent here, so the step doesn't wait on a button that can't be pressed.
-        if (GameManager.Tutorial && GameManager.TutorialPhase == 16 && !BtnUpgradeRoom.interactable)
+        if (GameManager.Tutorial && GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE3 && !BtnUpgradeRoom.interactable)
         {
             GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
         }
@@ -61,12 +61,12 @@ public class UpgradePanel : MonoBehaviour
         // Phase 17 ignores the upgrade. Phase 16 reports the click and then upgrades.
         if (GameManager.Tutorial)
         {
-            if (GameManager.TutorialPhase == 17)
+            if (GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE4)
             {
                 return;
             }
 
-            if (GameManager.TutorialPhase == 16)
+            if (GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE3)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }
@@ -121,12 +121,12 @@ public class UpgradePanel : MonoBehaviour
         // Phase 16 blocks closing, while phase 17 reports the close to the tutorial.
         if (GameManager.Tutorial)
         {
-            if (GameManager.TutorialPhase == 16)
+            if (GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE3)
             {
                 return;
             }
 
-            if (GameManager.TutorialPhase == 17)
+            if (GameManager.TutorialPhase == Tutorial.ROOM_MODERNIZATE4)
             {
                 GameController.instance.GetComponent<Tutorial>().TutorialButtonClick();
             }            
