@@ -111,13 +111,13 @@ public class LangSystem : MonoBehaviour
         GameManager.GameScenarioGoalsText = new Dictionary<int, GameScenarioGoals>();
         // Unlike the translation file, these tables get no "$" replacement. An id that isn't an
         // integer makes int.Parse throw and stops the rest of Awake. Columns are id and
-        // description.
+        // conditions.
         lines = ScenarioGoalsFile.text.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
 
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            var descTemp = tempInfo[1];
+            var goalConditions = tempInfo[1];
 
             if (GameManager.GameScenarioGoalsText.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -126,7 +126,7 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.GameScenarioGoalsText.Add(int.Parse(tempInfo[0]),
-                    new GameScenarioGoals(int.Parse(tempInfo[0]), descTemp));
+                    new GameScenarioGoals(int.Parse(tempInfo[0]), goalConditions));
             }
         }
         
@@ -136,9 +136,9 @@ public class LangSystem : MonoBehaviour
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            // Columns are id, an integer, title and description.
-            var titleTemp = tempInfo[2];
-            var descTemp = tempInfo[3];
+            // Columns are id, character, conditions and stats.
+            var eventConditions = tempInfo[2];
+            var eventStats = tempInfo[3];
 
             if (GameManager.GameScenarioEventsText.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -147,23 +147,24 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.GameScenarioEventsText.Add(int.Parse(tempInfo[0]),
-                    new GameScenarioEvents(int.Parse(tempInfo[0]), int.Parse(tempInfo[1]), titleTemp, descTemp)
+                    new GameScenarioEvents(int.Parse(tempInfo[0]), int.Parse(tempInfo[1]), eventConditions, eventStats)
                 );
             }
         }
 
         // Answers must load after their events. A row naming an unknown event id is logged and
-        // dropped. Columns are event id, an integer, text, then four answer texts.
+        // dropped. Columns are event id, answer number, then its conditions, block conditions,
+        // stats, result stats and next events.
         lines = ScenarioEventsAnswerFile.text.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
 
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            var textTemp = tempInfo[2];
-            var answerTemp = tempInfo[3];
-            var answer0Temp = tempInfo[4];
-            var answer1Temp = tempInfo[5];
-            var answerEndTemp = tempInfo[6];
+            var answerConditions = tempInfo[2];
+            var blockConditions = tempInfo[3];
+            var answerStats = tempInfo[4];
+            var resultStats = tempInfo[5];
+            var nextEventNums = tempInfo[6];
 
             if (!GameManager.GameScenarioEventsText.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -172,8 +173,8 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.GameScenarioEventsText[int.Parse(tempInfo[0])].GameEventsAnswersText.Add(
-                    new GameScenarioEventsAnswers(int.Parse(tempInfo[1]), textTemp, answerTemp,
-                        answer0Temp, answer1Temp, answerEndTemp)
+                    new GameScenarioEventsAnswers(int.Parse(tempInfo[1]), answerConditions, blockConditions,
+                        answerStats, resultStats, nextEventNums)
                 );
             }
         }
@@ -185,10 +186,10 @@ public class LangSystem : MonoBehaviour
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            // Columns are id, an integer, title, description, a text, and a flag where only 1
+            // Columns are id, character, conditions, stats, types, and a scenario flag where only 1
             // means true.
-            var titleTemp = tempInfo[2];
-            var descTemp = tempInfo[3];
+            var eventConditions = tempInfo[2];
+            var eventStats = tempInfo[3];
 
             if (GameManager.GameEventsText.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -197,7 +198,7 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.GameEventsText.Add(int.Parse(tempInfo[0]),
-                    new GameEvents(int.Parse(tempInfo[0]), int.Parse(tempInfo[1]), titleTemp, descTemp, tempInfo[4],
+                    new GameEvents(int.Parse(tempInfo[0]), int.Parse(tempInfo[1]), eventConditions, eventStats, tempInfo[4],
                         int.Parse(tempInfo[5]) == 1)
                 );
             }
@@ -208,11 +209,11 @@ public class LangSystem : MonoBehaviour
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            // Columns are event id, an integer, text, an integer, answer and end text. The event
-            // must already be loaded.
-            var textTemp = tempInfo[2];
-            var answerTemp = tempInfo[4];
-            var answerEndTemp = tempInfo[5];
+            // Columns are event id, answer number, conditions, result number, answer stats and
+            // result stats. The event must already be loaded.
+            var conditions = tempInfo[2];
+            var answerStats = tempInfo[4];
+            var resultStats = tempInfo[5];
 
             if (!GameManager.GameEventsText.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -221,8 +222,8 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.GameEventsText[int.Parse(tempInfo[0])].GameEventsAnswersText.Add(
-                    new GameEventsAnswers(int.Parse(tempInfo[1]), textTemp, int.Parse(tempInfo[3]),
-                        answerTemp, answerEndTemp)
+                    new GameEventsAnswers(int.Parse(tempInfo[1]), conditions, int.Parse(tempInfo[3]),
+                        answerStats, resultStats)
                 );
             }
         }
@@ -234,8 +235,8 @@ public class LangSystem : MonoBehaviour
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            // Columns are id, description, an integer and a text.
-            var descTemp = tempInfo[1];
+            // Columns are id, conditions, days and treasures.
+            var conditions = tempInfo[1];
 
             if (GameManager.LocationsInfo.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -244,7 +245,7 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.LocationsInfo.Add(int.Parse(tempInfo[0]),
-                    new LocationInfoScript(int.Parse(tempInfo[0]), int.Parse(tempInfo[2]), descTemp, tempInfo[3])
+                    new LocationInfoScript(int.Parse(tempInfo[0]), int.Parse(tempInfo[2]), conditions, tempInfo[3])
                 );
             }
         }
@@ -256,9 +257,9 @@ public class LangSystem : MonoBehaviour
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            // Columns are id, title, description and three integers.
-            var titleTemp = tempInfo[1];
-            var descTemp = tempInfo[2];
+            // Columns are id, conditions, stats, category, level and type.
+            var conditions = tempInfo[1];
+            var stats = tempInfo[2];
 
             if (GameManager.GameResearchsText.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -267,7 +268,7 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.GameResearchsText.Add(int.Parse(tempInfo[0]),
-                    new GameResearches(int.Parse(tempInfo[0]), titleTemp, descTemp, int.Parse(tempInfo[3]), int.Parse(tempInfo[4]), int.Parse(tempInfo[5]))
+                    new GameResearches(int.Parse(tempInfo[0]), conditions, stats, int.Parse(tempInfo[3]), int.Parse(tempInfo[4]), int.Parse(tempInfo[5]))
                 );
             }
         }
@@ -278,7 +279,7 @@ public class LangSystem : MonoBehaviour
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            var descTemp = tempInfo[2];
+            var stats = tempInfo[2];
             // Levels are grouped by column 0. The same level number may repeat across groups but
             // not within one.
             var group = int.Parse(tempInfo[0]);
@@ -296,7 +297,7 @@ public class LangSystem : MonoBehaviour
             {
                 GameManager.GameRoomLevelsText[group].Add(int.Parse(tempInfo[1]),
 
-                    new GameRoomLevels(descTemp)
+                    new GameRoomLevels(stats)
                 );
             }
         }
@@ -322,14 +323,14 @@ public class LangSystem : MonoBehaviour
             }
         }
         
-        // Items reuse GameRoomLevels to hold their description text.
+        // Items reuse GameRoomLevels to hold their stats.
         GameManager.GameItemsText = new Dictionary<int, GameRoomLevels>();
         lines = ItemsFile.text.Split(new[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
 
         foreach (var line in lines)
         {
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            var descTemp = tempInfo[1];
+            var stats = tempInfo[1];
 
             if (GameManager.GameItemsText.ContainsKey(int.Parse(tempInfo[0])))
             {
@@ -338,7 +339,7 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.GameItemsText.Add(int.Parse(tempInfo[0]),
-                    new GameRoomLevels(descTemp)
+                    new GameRoomLevels(stats)
                 );
             }
         }
@@ -355,10 +356,10 @@ public class LangSystem : MonoBehaviour
 
         foreach (var line in lines)
         {
-            // Column 0 is not read. The other columns are group, level, title and description.
+            // Column 0 is not read. The other columns are group, level, conditions and stats.
             var tempInfo = line.TrimStart(charsToTrim).Split('\t');
-            var titleTemp = tempInfo[3];
-            var descTemp = tempInfo[4];
+            var conditions = tempInfo[3];
+            var stats = tempInfo[4];
             var group = int.Parse(tempInfo[1]);
 
             if (!GameManager.IngameAchievementsText.ContainsKey(group))
@@ -379,7 +380,7 @@ public class LangSystem : MonoBehaviour
             else
             {
                 GameManager.IngameAchievementsText[int.Parse(tempInfo[1])].Add(int.Parse(tempInfo[2]),
-                    new IngameAchievements(titleTemp, descTemp)
+                    new IngameAchievements(conditions, stats)
                 );
             }
         }
