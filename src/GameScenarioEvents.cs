@@ -50,14 +50,14 @@ public class GameScenarioEvents
             // A stat record with a key only leaves an empty list under that key and adds no Bonus.
             if (NewParts.Length > 1)
             {
-                int Dialog = 0;
+                int DaysCount = 0;
                 if (NewParts.Length > 2)
                 {
-                    Dialog = int.Parse(NewParts[2]);
+                    DaysCount = int.Parse(NewParts[2]);
                 }
 
                 // Example: "3;2;5$3;-1" gives EventStats[3] = [Bonus(2,5), Bonus(-1,0)].
-                this.EventStats[int.Parse(NewParts[0])].Add(new (float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), Dialog));
+                this.EventStats[int.Parse(NewParts[0])].Add(new (float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), DaysCount));
             }
         }
     }
@@ -97,13 +97,13 @@ public class GameScenarioEventsAnswers
 
             if (NewParts.Length > 1)
             {
-                int Dialog = 0;
+                int DaysCount = 0;
                 if (NewParts.Length > 2)
                 {
-                    Dialog = int.Parse(NewParts[2]);
+                    DaysCount = int.Parse(NewParts[2]);
                 }
 
-                this.AnswerStats[int.Parse(NewParts[0])].Add(new(float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), Dialog));
+                this.AnswerStats[int.Parse(NewParts[0])].Add(new(float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), DaysCount));
             }
         }
 
@@ -113,14 +113,14 @@ public class GameScenarioEventsAnswers
             NewParts = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (NewParts.Length > 1)
             {
-                int Dialog = 0;
+                int DaysCount = 0;
                 if (NewParts.Length > 2)
                 {
-                    Dialog = int.Parse(NewParts[2]);
+                    DaysCount = int.Parse(NewParts[2]);
                 }
 
                 // ResultStats keeps one Bonus per key; a key-only record maps to null.
-                this.ResultStats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture)), Dialog));
+                this.ResultStats.Add(int.Parse(NewParts[0]), new(float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), DaysCount));
             }
             else
                 this.ResultStats.Add(int.Parse(NewParts[0]), null);

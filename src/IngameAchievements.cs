@@ -33,13 +33,13 @@ public class IngameAchievements
             NewParts = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (NewParts.Length > 1)
             {
-                int LevelEvent = 0;
+                int DaysCount = 0;
                 if (NewParts.Length > 2)
                 {
-                    LevelEvent = int.Parse(NewParts[2]);
+                    DaysCount = int.Parse(NewParts[2]);
                 }
-                // A third field sets the Bonus event number, otherwise it is 0.
-                this.Stats.Add(int.Parse(NewParts[0]), new((float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture)), LevelEvent));
+                // A third field sets the Bonus days, otherwise they are 0.
+                this.Stats.Add(int.Parse(NewParts[0]), new(float.Parse(NewParts[1], System.Globalization.CultureInfo.InvariantCulture), DaysCount));
             }
             else
                 this.Stats.Add(int.Parse(NewParts[0]), null);
