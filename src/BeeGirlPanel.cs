@@ -71,8 +71,7 @@ public class BeeGirlPanel : MonoBehaviour {
         else {
             GirlVideo.gameObject.SetActive(false);
             StubPanel.gameObject.SetActive(true);
-            int absVal = Mathf.Abs(girlImageNum);
-            StubPanel.sprite = GameController.instance.GetSprite("StubBG" + absVal);
+            StubPanel.sprite = GameController.instance.GetSprite("StubBG" + Mathf.Abs(girlImageNum));
         }
 
         // The time is restored only when reopening a hidden panel, not while it is already
@@ -208,8 +207,8 @@ public class BeeGirlPanel : MonoBehaviour {
 
     private void SetGirlText(int girlImageNum) {
         // Picks one of four line variants, e.g. ROOM_BEE_TEXT_3_2.
-        int ej = Random.Range(0, 4);
-        GameManager.CanvasGame.GetInterfacePanel().SetPopUpGirlText("ROOM_BEE_TEXT_" + girlImageNum + "_" + ej);
+        int variant = Random.Range(0, 4);
+        GameManager.CanvasGame.GetInterfacePanel().SetPopUpGirlText("ROOM_BEE_TEXT_" + girlImageNum + "_" + variant);
     }
 
     private int _oldGirlNum = -1;

@@ -51,15 +51,15 @@ public class Cannon : MonoBehaviour
             // phase 39.
             if (!GameManager.Tutorial || GameManager.TutorialPhase > Tutorial.BATTLE_7)
             {
-                Vector3 newAngle = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                Vector3 cursorPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                 // Angle between straight up and the line to the cursor, always from 0 to 180. Past
                 // 70 degrees the barrel keeps its last angle instead of aiming down.
-                var angle = Vector2.Angle(Vector2.up, newAngle - _myTransform.position);
+                var angle = Vector2.Angle(Vector2.up, cursorPoint - _myTransform.position);
                 if (angle <= 70)
                 {
                     // Vector2.Angle has no sign, so the sign comes from the side of the cursor. A
                     // cursor to the right gives a negative z, which turns the barrel clockwise.
-                    _myTransform.eulerAngles = new Vector3(0, 0, _myTransform.position.x < newAngle.x ? -angle : angle);
+                    _myTransform.eulerAngles = new Vector3(0, 0, _myTransform.position.x < cursorPoint.x ? -angle : angle);
                 }
 
                 if (Input.GetMouseButtonDown(0) && GameManager.MisslesCount > 0)
@@ -72,7 +72,7 @@ public class Cannon : MonoBehaviour
 
                     StartCoroutine(Shot());
 
-                    bool isintant = false;
+                    bool reused = false;
                     
                     Vector2 missleStartPos = _myTransform.position;
                     // Reuses the first inactive rocket under the parent. Only when none is free is
@@ -90,11 +90,11 @@ public class Cannon : MonoBehaviour
                             MyRocketParent.GetChild(i).GetComponent<MyRocket>().SetPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition), _myTransform.up * MISSLE_SPEED);
 
                             MyRocketParent.GetChild(i).gameObject.SetActive(true);
-                            isintant = true;
+                            reused = true;
                             break;
                         }
                     }
-                    if (!isintant)
+                    if (!reused)
                     {
                         Instantiate(MyRocketPrefab, missleStartPos, _myTransform.rotation, MyRocketParent).GetComponent<MyRocket>().SetPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition), _myTransform.up * MISSLE_SPEED);
                     }

@@ -102,7 +102,7 @@ public class RoomPanel : MonoBehaviour
     private const int MAX_PROGRESS_WIDTH = 460;
     private int _activeItemNum;
     private int _oldItemsCount;
-    private bool _itemBuy;
+    private bool _itemUsed;
     private bool _resourcesChecked;
 
     private void OnEnable()
@@ -129,7 +129,7 @@ public class RoomPanel : MonoBehaviour
         }
         // A new room opening resets the item-selection memory, so the first item gets selected
         // again.
-        _itemBuy = false;
+        _itemUsed = false;
         _oldItemsCount = 0;
         _roomType = (RoomTypes)roomType;
 
@@ -349,13 +349,13 @@ public class RoomPanel : MonoBehaviour
                                     // After using an item with the same kinds still owned, toggle
                                     // states are left as they were so the player's selection
                                     // stays.
-                                    if ((!_itemBuy || _oldItemsCount != itemsList.Count) && activeSet)
+                                    if ((!_itemUsed || _oldItemsCount != itemsList.Count) && activeSet)
                                     {
                                         _activeItemNum = key;
                                         activeSet = false;
                                         ItemsGrid.GetChild(i).GetComponent<ItemScript>().GetToggle().isOn = true;
                                     }
-                                    else if (!_itemBuy || _oldItemsCount != itemsList.Count)
+                                    else if (!_itemUsed || _oldItemsCount != itemsList.Count)
                                     {
                                         ItemsGrid.GetChild(i).GetComponent<ItemScript>().GetToggle().isOn = false;
                                     }
@@ -366,13 +366,13 @@ public class RoomPanel : MonoBehaviour
                                 else
                                 {
                                     var newItem = Instantiate(ItemPrefab, ItemsGrid);
-                                    if ((!_itemBuy || _oldItemsCount != itemsList.Count) && activeSet)
+                                    if ((!_itemUsed || _oldItemsCount != itemsList.Count) && activeSet)
                                     {
                                         _activeItemNum = key;
                                         activeSet = false;
                                         newItem.GetComponent<ItemScript>().GetToggle().isOn = true;
                                     }
-                                    else if (!_itemBuy || _oldItemsCount != itemsList.Count)
+                                    else if (!_itemUsed || _oldItemsCount != itemsList.Count)
                                     {
                                         newItem.GetComponent<ItemScript>().GetToggle().isOn = false;
                                     }
@@ -704,7 +704,7 @@ public class RoomPanel : MonoBehaviour
             GameController.CheckAchievements();
         }
         // The flag keeps the current item selection across the refresh that follows.
-        _itemBuy = true;
+        _itemUsed = true;
         SetRoomInfo();
         // An item may have healed every patient; in that case the hospital's assigned bees go back
         // to the free pool.
@@ -1091,18 +1091,18 @@ public class RoomPanel : MonoBehaviour
                     break;
 
                 case RoomTypes.ROOM_TYPE_CONTROL:
-                    var locationChanceKey = GameController.getChanceFindLocation(true);
-                    var radarKey = GameController.getRadarValue();
+                    var locationChance = GameController.getChanceFindLocation(true);
+                    var radar = GameController.getRadarValue();
                     // Radar value is capped at 1000 because the sensor bar spans 0..1000 over the
                     // full width.
-                    if (radarKey > 1000)
+                    if (radar > 1000)
                     {
-                        radarKey = 1000;
+                        radar = 1000;
                     }
 
                     // Below half the scale the label sits just right of the bar's left edge; from
                     // 500 up it is anchored to the right edge, so it stays inside the panel.
-                    if (radarKey < 500)
+                    if (radar < 500)
                     {
                         SensorsValueText.GetComponent<RectTransform>().pivot = new Vector2(0f, 0.5f);
                         SensorsValueText.GetComponent<RectTransform>().anchorMax = new Vector2(0f, 0.5f);
@@ -1121,9 +1121,9 @@ public class RoomPanel : MonoBehaviour
 
                     // Sensor bar width scales radar over 1000, e.g. 250 gives 0.25 * 460 = 115
                     // pixels.
-                    SensorsProgressLine.sizeDelta = new Vector2(((float)radarKey / 1000) * MAX_PROGRESS_WIDTH, SensorsProgressLine.sizeDelta.y);
-                    SensorsValueText.text = string.Format("<color=#D5F76C>{0}</color> <sprite name=\"Sensor\">", radarKey);
-                    hintInfo = string.Format("<color=#7895BA>{0} {1}%</color>", GameController.getLocalization("CHANCE_FIND_LOCATION"), locationChanceKey);
+                    SensorsProgressLine.sizeDelta = new Vector2(((float)radar / 1000) * MAX_PROGRESS_WIDTH, SensorsProgressLine.sizeDelta.y);
+                    SensorsValueText.text = string.Format("<color=#D5F76C>{0}</color> <sprite name=\"Sensor\">", radar);
+                    hintInfo = string.Format("<color=#7895BA>{0} {1}%</color>", GameController.getLocalization("CHANCE_FIND_LOCATION"), locationChance);
                     ChanceValueText.text = hintInfo;
                     break;
 
@@ -1135,7 +1135,7 @@ public class RoomPanel : MonoBehaviour
                 case RoomTypes.ROOM_TYPE_PRODUCTION:
                     var productionMaxValue = GameController.getEnergogelProductionValue();
                     var productionCurrentValue = productionMaxValue;
-                    var dayCount = GameController.getCrystalsForEnergogelValue();
+                    var crystalsForEnergogel = GameController.getCrystalsForEnergogelValue();
                     // Actual output is limited by the crystals in stock; the red colour below
                     // marks this shortage.
                     if (productionMaxValue > GameManager.CrystalsCount)
@@ -1144,17 +1144,17 @@ public class RoomPanel : MonoBehaviour
                     }
                     // Crystals needed per 100 energogel, e.g. 0.4 per unit shows as 40.
                     hintInfo = string.Format("{0}\r\n<color=#FF9090>{1}</color> <sprite name=\"Quants\"> = <color=#FCC993>100</color> <sprite name=\"Energogel\">",
-                        GameController.getLocalization("QUANTS_FOR_ENERGOGEL"), (int)(dayCount * 100));
+                        GameController.getLocalization("QUANTS_FOR_ENERGOGEL"), (int)(crystalsForEnergogel * 100));
 
                     hintInfo += string.Format("\r\n\r\n{0} <color=#FF9090>{1}</color>  <size=70%><voffset=0.15em><sprite name=\"Quants\"></size><voffset=0em><space=-0.2em><sprite name=\"RoundArrow\">",
                         GameController.getLocalization("PRODUCTION_HONEY"), System.Math.Round(productionMaxValue, 1));
                     hintInfo += string.Format("\r\n\r\n{0}", GameController.getLocalization("PRODUCTION_RESULT"));
-                    var isRed = productionMaxValue > GameManager.CrystalsCount ? "<color=#FF0000>" : "<color=#FF9090>";
-                    hintInfo += string.Format("\r\n{0}{1}</color> <sprite name=\"Quants\"> -> ", isRed,
+                    var color = productionMaxValue > GameManager.CrystalsCount ? "<color=#FF0000>" : "<color=#FF9090>";
+                    hintInfo += string.Format("\r\n{0}{1}</color> <sprite name=\"Quants\"> -> ", color,
                         System.Math.Round(productionCurrentValue, 1));
-                    isRed = productionMaxValue > GameManager.CrystalsCount ? "<color=#FF0000>" : "<color=#FCC993>";
-                    hintInfo += string.Format("{0}{1}</color> <sprite name=\"Energogel\">", isRed,
-                        Mathf.RoundToInt(productionCurrentValue / dayCount));
+                    color = productionMaxValue > GameManager.CrystalsCount ? "<color=#FF0000>" : "<color=#FCC993>";
+                    hintInfo += string.Format("{0}{1}</color> <sprite name=\"Energogel\">", color,
+                        Mathf.RoundToInt(productionCurrentValue / crystalsForEnergogel));
 
                     ProductionText.text = hintInfo;
                     break;
