@@ -68,12 +68,12 @@ public class GoalPanel : MonoBehaviour
                 // The button is shown for payable goals but only clickable when CheckStat passes
                 // on the goal's conditions.
                 BtnCompleteGoal.interactable = GameController.CheckStat(GameManager.GameScenarioGoalsText[GameManager.Goals[_goalIndex].GoalNum].GoalConditions, false);
-                string text2 = string.Empty;
+                string progressText = string.Empty;
                 foreach (KeyValuePair<int, float> current in GameManager.GameScenarioGoalsText[GameManager.Goals[_goalIndex].GoalNum].GoalConditions)
                 {
-                    text2 += GameController.GetGoalStatText(current.Key, current.Value);
+                    progressText += GameController.GetGoalStatText(current.Key, current.Value);
                 }
-                text += string.Format("\r\n\r\n{0}{1}", GameController.getLocalization("PROGRESS"), text2);
+                text += string.Format("\r\n\r\n{0}{1}", GameController.getLocalization("PROGRESS"), progressText);
             }
         }
         else

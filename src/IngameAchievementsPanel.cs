@@ -140,12 +140,12 @@ public class IngameAchievementsPanel : MonoBehaviour
         if (SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] > 0)
         {
             text = string.Format("<u>{0} {1}</u><align=\"left\">\r\n<size=85%>{2}</size><size=70%>", GameController.getLocalization("CURRENT_LEVEL"), SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType], GameController.getLocalization("BONUS"));
-            foreach (KeyValuePair<int, Bonus> current in GameManager.IngameAchievementsText[_achievementType][SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType]].Stats)
+            foreach (KeyValuePair<int, Bonus> stat in GameManager.IngameAchievementsText[_achievementType][SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType]].Stats)
             {
-                text += GameController.GetStatText(current.Key, current.Value.BonusValue, current.Value.DaysCount, null, false, false, false);
+                text += GameController.GetStatText(stat.Key, stat.Value.BonusValue, stat.Value.DaysCount, null, false, false, false);
             }
         }
-        string text2 = string.Empty;
+        string nextLevelText = string.Empty;
         // The next-level section only appears when the data holds level+1, so a maxed achievement
         // shows only its current level.
         if (GameManager.IngameAchievementsText[_achievementType].ContainsKey(SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] + 1))
@@ -154,21 +154,21 @@ public class IngameAchievementsPanel : MonoBehaviour
             // section starts.
             if (text != string.Empty)
             {
-                text2 += "\r\n</align></size>\r\n";
+                nextLevelText += "\r\n</align></size>\r\n";
             }
-            text2 += string.Format("<u>{0} {1}</u><align=\"left\">", GameController.getLocalization("NEXT_LEVEL"), SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] + 1);
-            text2 += string.Format("\r\n<size=85%>{0}</size><size=70%><color=#DD0000>", GameController.getLocalization("NEDEED"));
-            foreach (KeyValuePair<int, float> current2 in GameManager.IngameAchievementsText[_achievementType][SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] + 1].Conditions)
+            nextLevelText += string.Format("<u>{0} {1}</u><align=\"left\">", GameController.getLocalization("NEXT_LEVEL"), SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] + 1);
+            nextLevelText += string.Format("\r\n<size=85%>{0}</size><size=70%><color=#DD0000>", GameController.getLocalization("NEDEED"));
+            foreach (KeyValuePair<int, float> condition in GameManager.IngameAchievementsText[_achievementType][SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] + 1].Conditions)
             {
-                text2 += GameController.GetStatText(current2.Key, current2.Value, 0, null, false, false, false);
+                nextLevelText += GameController.GetStatText(condition.Key, condition.Value, 0, null, false, false, false);
             }
-            text2 += string.Format("</color>\r\n<size=85%>{0}</size><size=70%>", GameController.getLocalization("BONUS"));
-            foreach (KeyValuePair<int, Bonus> current3 in GameManager.IngameAchievementsText[_achievementType][SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] + 1].Stats)
+            nextLevelText += string.Format("</color>\r\n<size=85%>{0}</size><size=70%>", GameController.getLocalization("BONUS"));
+            foreach (KeyValuePair<int, Bonus> stat in GameManager.IngameAchievementsText[_achievementType][SaveLoadScript.Nodes.GameAchievementsLevel[_achievementType] + 1].Stats)
             {
-                text2 += GameController.GetStatText(current3.Key, current3.Value.BonusValue, current3.Value.DaysCount, null, false, false, false);
+                nextLevelText += GameController.GetStatText(stat.Key, stat.Value.BonusValue, stat.Value.DaysCount, null, false, false, false);
             }
         }
-        ActiveAchievementDescription.text = string.Format("{0}{1}", text, text2);
+        ActiveAchievementDescription.text = string.Format("{0}{1}", text, nextLevelText);
         _isActivate = !SaveLoadScript.Nodes.ActiveIngameAchievements.Contains(_achievementType);
         ActivateText.SetActive(_isActivate);
         DeactivateText.SetActive(!_isActivate);

@@ -19,26 +19,26 @@ public class LocationInfoScript
         this.Conditions = new();
         this.Treasure = new();
 
-        string[] Parts1 = Conditions.Split(new[] { '$' }, System.StringSplitOptions.RemoveEmptyEntries);
-        string[] Parts2;
-        foreach (string i in Parts1)
+        string[] Records = Conditions.Split(new[] { '$' }, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] Fields;
+        foreach (string i in Records)
         {
-            Parts2 = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
-            if (Parts2.Length > 1)
-                this.Conditions.Add(int.Parse(Parts2[0]), float.Parse(Parts2[1], System.Globalization.CultureInfo.InvariantCulture));
+            Fields = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
+            if (Fields.Length > 1)
+                this.Conditions.Add(int.Parse(Fields[0]), float.Parse(Fields[1], System.Globalization.CultureInfo.InvariantCulture));
             else
-                this.Conditions.Add(int.Parse(Parts2[0]), 0);
+                this.Conditions.Add(int.Parse(Fields[0]), 0);
         }
 
-        string[] Parts3;
-        Parts1 = Treasure.Split(new[] { '$' }, System.StringSplitOptions.RemoveEmptyEntries);
-        foreach (string i in Parts1)
+        string[] MinMax;
+        Records = Treasure.Split(new[] { '$' }, System.StringSplitOptions.RemoveEmptyEntries);
+        foreach (string i in Records)
         {
-            Parts2 = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
-            Parts3 = Parts2[1].Split(new[] { '_' }, System.StringSplitOptions.RemoveEmptyEntries);
+            Fields = i.Split(new[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
+            MinMax = Fields[1].Split(new[] { '_' }, System.StringSplitOptions.RemoveEmptyEntries);
 
             // x is the lower bound and y the inclusive upper bound used by LocationScript.
-            this.Treasure.Add(int.Parse(Parts2[0]), (new Vector2Int(int.Parse(Parts3[0]), int.Parse(Parts3[1]))));
+            this.Treasure.Add(int.Parse(Fields[0]), new Vector2Int(int.Parse(MinMax[0]), int.Parse(MinMax[1])));
         }
     }
 }

@@ -17,22 +17,22 @@ public class UpgradePanel : MonoBehaviour
         _roomType = roomType;
         RoomLVLText.text = (GameManager.Rooms[roomType].RoomLevel + 1).ToString();
 
-        string Text = string.Empty;
-        bool First = true;
+        string text = string.Empty;
+        bool first = true;
         // Lists the bonuses of the next level (RoomLevel + 1), so that level must exist in
         // GameRoomLevelsText or the lookup throws.
         foreach (KeyValuePair<int, Bonus> item in GameManager.GameRoomLevelsText[(int)roomType][GameManager.Rooms[roomType].RoomLevel + 1].Stats)
         {
-            Text += GameController.GetStatText(item.Key, item.Value.BonusValue, item.Value.DaysCount);
-            if (First)
+            text += GameController.GetStatText(item.Key, item.Value.BonusValue, item.Value.DaysCount);
+            if (first)
             {
-                // At this point Text holds only the first stat, so only it loses its line break.
+                // At this point text holds only the first stat, so only it loses its line break.
                 // Later stats keep theirs as separators.
-                Text = Text.Replace("\r\n", "");
-                First = false;
+                text = text.Replace("\r\n", "");
+                first = false;
             }
         }
-        UpgradeDescription.text = Text;
+        UpgradeDescription.text = text;
 
         // While auto-upgrade credits remain, the upgrade is free. UpgradeRoomButton spends one
         // credit per upgrade.
@@ -93,9 +93,9 @@ public class UpgradePanel : MonoBehaviour
         }
 
         // RoomLevel was already raised, so this applies the stats of the level just reached.
-        foreach (KeyValuePair<int, Bonus> TextItem in GameManager.GameRoomLevelsText[(int)_roomType][GameManager.Rooms[_roomType].RoomLevel].Stats)
+        foreach (KeyValuePair<int, Bonus> stat in GameManager.GameRoomLevelsText[(int)_roomType][GameManager.Rooms[_roomType].RoomLevel].Stats)
         {
-            GameController.SetStat(TextItem.Key, TextItem.Value);
+            GameController.SetStat(stat.Key, stat.Value);
         }
 
         if (GameManager.RoomAutoUpgrade > 0)
