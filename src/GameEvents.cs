@@ -21,7 +21,7 @@ public class GameEvents {
     public Dictionary<int, Bonus> EventStats;
     public List<int> EventTypes;
     public bool ScenarioEvent;
-    public System.Collections.Generic.List<GameEventsAnswers> GameEventsAnswersText;
+    public List<GameEventsAnswers> GameEventsAnswersText;
 
     /// <summary>
     /// Each text field holds entries separated by "$" with parts separated by ";". For example,
@@ -32,7 +32,7 @@ public class GameEvents {
         this.EventNum = EventNum;
         this.Girl = Girl;
         this.ScenarioEvent = ScenarioEvent;
-        this.GameEventsAnswersText = new System.Collections.Generic.List<GameEventsAnswers>();
+        this.GameEventsAnswersText = new List<GameEventsAnswers>();
         this.EventConditions = new Dictionary<int, float>();
         this.EventStats = new Dictionary<int, Bonus>();
         this.EventTypes = new List<int>();

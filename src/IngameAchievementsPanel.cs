@@ -183,7 +183,7 @@ public class IngameAchievementsPanel : MonoBehaviour
         // New game starts with whichever achievements are in ActiveIngameAchievements at this
         // moment.
         GameController.instance.StartNewGame();
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     public void AchievementActivateButton()

@@ -47,7 +47,7 @@ public class ResultPanel : MonoBehaviour
     /// </summary>
     public void SetCommonEvents()
     {
-        var description = (string)null;
+        string description = null;
         var resourcesBonus = new Dictionary<int, float>();
 
         for (var i = 0; i < GameManager.ScoutingLocations.Count; i++)

@@ -312,7 +312,7 @@ public class RoomPanel : MonoBehaviour
 
                         NextProgressLine.anchoredPosition = new Vector3(0f, NextProgressLine.anchoredPosition.y);
                         CurrentProgressLine.sizeDelta = new Vector2(0f, CurrentProgressLine.sizeDelta.y);
-                        NextProgressLine.sizeDelta = new Vector2(((float)GameManager.HiveShield / (float)maxShield) * MAX_PROGRESS_WIDTH, NextProgressLine.sizeDelta.y);
+                        NextProgressLine.sizeDelta = new Vector2(((float)GameManager.HiveShield / maxShield) * MAX_PROGRESS_WIDTH, NextProgressLine.sizeDelta.y);
 
                         CurrentProgressLineValue.text = "0";
                         NextProgressLineValue.text = string.Format("{0}", maxShield);
@@ -1086,8 +1086,8 @@ public class RoomPanel : MonoBehaviour
 
                     CurrentProgressLine.sizeDelta = new Vector2((float)currentValue / 100 * MAX_PROGRESS_WIDTH + startPointWidth, CurrentProgressLine.sizeDelta.y);
                     NextProgressLine.sizeDelta = new Vector2(nextWidth, NextProgressLine.sizeDelta.y);
-                    CurrentProgressLineValue.text = string.Format("{0}%", Mathf.FloorToInt((float)currentValue));
-                    NextProgressLineValue.text = string.Format("{0}%", Mathf.FloorToInt((float)nextValue));
+                    CurrentProgressLineValue.text = string.Format("{0}%", Mathf.FloorToInt(currentValue));
+                    NextProgressLineValue.text = string.Format("{0}%", Mathf.FloorToInt(nextValue));
                     break;
 
                 case RoomTypes.ROOM_TYPE_CONTROL:
@@ -1121,7 +1121,7 @@ public class RoomPanel : MonoBehaviour
 
                     // Sensor bar width scales radar over 1000, e.g. 250 gives 0.25 * 460 = 115
                     // pixels.
-                    SensorsProgressLine.sizeDelta = new Vector2(((float)radar / 1000) * MAX_PROGRESS_WIDTH, SensorsProgressLine.sizeDelta.y);
+                    SensorsProgressLine.sizeDelta = new Vector2((radar / 1000) * MAX_PROGRESS_WIDTH, SensorsProgressLine.sizeDelta.y);
                     SensorsValueText.text = string.Format("<color=#D5F76C>{0}</color> <sprite name=\"Sensor\">", radar);
                     hintInfo = string.Format("<color=#7895BA>{0} {1}%</color>", GameController.getLocalization("CHANCE_FIND_LOCATION"), locationChance);
                     ChanceValueText.text = hintInfo;

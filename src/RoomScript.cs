@@ -189,7 +189,7 @@ public class RoomScript : MonoBehaviour {
         GameManager.CanvasGame.PlaySound(GameManager.SOUND_BUTTON_CLICK_ADD_BEE);
     	// Assigns every free bee and replaces, not adds to, this room's count; BeeChange shows
     	// add-all only while the room is empty.
-    	BeeCount = GameController.getBeeCount(); ;
+    	BeeCount = GameController.getBeeCount();
         GameManager.BeeCount -= BeeCount;
     	SetBee();
         

@@ -220,7 +220,7 @@ public class SteamStatsAndAchievements : MonoBehaviour {
                         UnlockAchievement(achievement);
                     }
                     break;
-            } ;
+            }
         }
     }
 
