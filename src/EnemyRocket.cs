@@ -90,21 +90,21 @@ public class EnemyRocket : MonoBehaviour
 
                 var angle = Vector2.Angle(Vector2.up, targetPos - currpos);
 
-                float angle1;
+                float secondAngle;
                 // The first child aims at the target, signed the way Cannon signs its angles. The
                 // second child turns 60 degrees further away from it.
                 if (currpos.x < targetPos.x)
                 {
                     angle = -angle;
-                    angle1 = angle - 60;
+                    secondAngle = angle - 60;
                 }
                 else
                 {
-                    angle1 = angle + 60;
+                    secondAngle = angle + 60;
                 }
 
                 GameManager.CanvasGame.GetMinigameMisslesPanel().AddMissle(EnemyRocketType.Normal, currpos, angle);
-                GameManager.CanvasGame.GetMinigameMisslesPanel().AddMissle(EnemyRocketType.Normal, currpos, angle1);
+                GameManager.CanvasGame.GetMinigameMisslesPanel().AddMissle(EnemyRocketType.Normal, currpos, secondAngle);
                 GameManager.CanvasGame.GetMinigameMisslesPanel().EnemyRocketDestroyed();
                 GameManager.CanvasGame.PlaySound(GameManager.SOUND_MINIGAMEROCKET_EXPLOSIVE1);
                 StartCoroutine(SetExplosion());

@@ -220,7 +220,7 @@ public class EventsPanel : MonoBehaviour
         GameManager.ScenarioEventsCompleted[_eventNum] = answerNum;
         GameManager.ScenarioEvents.Remove(_eventNum);
         GameManager.NextScenarioEvents.Remove(_eventNum);
-        GameManager.DayAfterLastScenaioEvent = 0;
+        GameManager.DayAfterLastScenarioEvent = 0;
     }
 
     private void Show(int girl, string text, bool closeOnly)

@@ -138,7 +138,7 @@ public class GameController : MonoBehaviour
         GameManager.ScenarioCondition1Completed = false;
         GameManager.RandomEventsBlocked = false;
         GameManager.DayAfterLastEvent = 0;
-        GameManager.DayAfterLastScenaioEvent = 0;
+        GameManager.DayAfterLastScenarioEvent = 0;
         // The scenario begins its first chapter, whose first event comes on the first night.
         GameManager.ScenarioNewChapter = GameManager.GameMode == GameModes.Scenario_1;
         GameManager.CurrentScenarioChapterNum = GameManager.ScenarioNewChapter ? 1 : 0;

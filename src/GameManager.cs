@@ -357,7 +357,7 @@ public class GameManager
     /// and grow by one each day.
     /// </summary>
     public static Dictionary<int, int> NextScenarioEvents { get; set; }
-    public static int DayAfterLastScenaioEvent { get; set; }
+    public static int DayAfterLastScenarioEvent { get; set; }
     public static int DayAfterLastEvent { get; set; }
     // цели
     public static List<Goal> Goals { get; set; }

@@ -856,7 +856,7 @@ public class InterfacePanel : MonoBehaviour
             }
         }
 
-        GameManager.DayAfterLastScenaioEvent++;
+        GameManager.DayAfterLastScenarioEvent++;
         if (!GameManager.RandomEventsBlocked)
         {
             GameManager.DayAfterLastEvent++;
